@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Construction
+{
+	/// <summary>
+	/// Declares no fields or methods of its own.
+	/// </summary>
+	public class BulldozerShield : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace Construction
+{
+    /// <summary>
+    /// Argument-free, so the listener is not told which part was drilled.
+    /// </summary>
+    public interface ITunnelListener
+    {
+        void OnPartDrilled();
+    }
+}

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Construction
+{
+    /// <summary>
+    /// Counts a step as each listed object is destroyed.
+    /// </summary>
+    public class TaskDestroy : Task
+    {
+        public List<gDestroyObj> objectsToDestroy;
+
+        protected override void OnStart()
+        {
+            foreach (var IObjectsToDestroy in objectsToDestroy)
+            {
+                // Assigning replaces any callback that was already set on the object.
+                IObjectsToDestroy.onDestroy = OnDestoyObject;
+            }
+        }
+
+        private void OnDestoyObject()
+        {
+            if (IsLastStep())
+            {
+                Invoke("NextStep", 1f);
+            }
+            else
+            {
+                NextStep();
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Security.Cryptography;
+using FyberLitJson;
+using UnityEngine;
+
+namespace FyberPlugin
+{
+	/// <summary>
+	/// three_g has an underscore because identifiers cannot start with a digit.
+	/// </summary>
+	public enum UserConnection
+	{
+		wifi,
+		three_g
+	}
+}

@@ -1,0 +1,22 @@
+using System.Security.Cryptography;
+using FyberLitJson;
+using UnityEngine;
+
+namespace FyberPlugin
+{
+	/// <summary>
+	/// other is last here, unlike UserEducation, where other is 0.
+	/// </summary>
+	public enum UserEthnicity
+	{
+		asian,
+		black,
+		hispanic,
+		indian,
+		middle_eastern,
+		native_american,
+		pacific_islander,
+		white,
+		other
+	}
+}

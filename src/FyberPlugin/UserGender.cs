@@ -1,0 +1,16 @@
+using System.Security.Cryptography;
+using FyberLitJson;
+using UnityEngine;
+
+namespace FyberPlugin
+{
+	/// <summary>
+	/// male is 0, so an unset field reads as male.
+	/// </summary>
+	public enum UserGender
+	{
+		male,
+		female,
+		other
+	}
+}

@@ -1,0 +1,17 @@
+using System.Security.Cryptography;
+using FyberLitJson;
+using UnityEngine;
+
+namespace FyberPlugin
+{
+	/// <summary>
+	/// unknown is last, so an unset field reads straight, not unknown.
+	/// </summary>
+	public enum UserSexualOrientation
+	{
+		straight,
+		bisexual,
+		gay,
+		unknown
+	}
+}
