@@ -17,7 +17,7 @@ public class DontLiftUp : MonoBehaviour {
     {               
         // Manual drive freezes everything and skips the clamp. Other modes free only the Y
         // position.
-        if (Singleton<CarController>.Instance.GetDriveMode == CarController.DriveMode.DRIVE_MANUAL_DRIVE) {
+        if (Singleton<CarController>.Instance.GetDriveMode == DrivingMode.DriveMode) {
             rb.constraints = RigidbodyConstraints.FreezeAll;
             return;
         } else {

@@ -1,4 +1,4 @@
-using VALRABEX.Localization;
+using GM.Localization;
 using UnityEngine;
 
 public class NotificationNotifier : MonoBehaviour {

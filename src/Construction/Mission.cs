@@ -73,8 +73,8 @@ namespace Construction
         {
             Debug.Log("Mission " + this.gameObject.name + " started!");
             this.onFinishMission = onFinishMission;
-            // CarType.NONE keeps whatever car exists and leaves the driving mode unchanged.
-            if (carType != CarType.NONE)
+            // CarType.None keeps whatever car exists and leaves the driving mode unchanged.
+            if (carType != CarType.None)
             {
                 Singleton<CarController>.Instance.SpawnCar(carType, carSpawnPoint);
                 Singleton<CarController>.Instance.SetDrivingMode(initDriveMode, blockDriveMode);

@@ -31,7 +31,7 @@ namespace Construction
         /// Advances one slide. Past the last slide it hides every screen and then runs the
         /// callback, so the callback must not rely on this screen being visible.
         /// </summary>
-        private void SetNextSlide()
+        public void SetNextSlide()
         {
             currentSlide++;
             // An empty description array ends the text at once and starts the mission straight

@@ -1,5 +1,5 @@
 using System;
-using VALRABEX.Localization;
+using GM.Localization;
 using UnityEngine;
 
 namespace Construction {

@@ -14,7 +14,7 @@ namespace Construction
 
         protected override void OnStart()
         {
-            if (finishZone != null && moveType == TaskMoveType.Into)
+            if (finishZone != null && moveType == TaskMoveType.In)
             {
                 finishZone.SetReachAction(OnFinishZone);
             }
