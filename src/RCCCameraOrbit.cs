@@ -51,6 +51,7 @@ public class RCCCameraOrbit : MonoBehaviour
     {
         transform = GetComponent<Transform>();
         playerTransform = currentTransform;
+        target = currentTransform;
         angles = playerTransform.rotation.eulerAngles;
         x = angles.y;
         y = angles.x;
