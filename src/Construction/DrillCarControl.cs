@@ -175,9 +175,7 @@ namespace Construction {
 
         private void ApllyTrackOffset()
         {
-            // Both axes read the same input name, so the turning term below always follows the
-            // same value.
-            float verticalAxis = CrossPlatformInputManager.GetAxis("DrillCarMovingHorizontal");
+            float verticalAxis = CrossPlatformInputManager.GetAxis("DrillCarMovingVertical");
             float horizontalAxis = CrossPlatformInputManager.GetAxis("DrillCarMovingHorizontal");
 
             // The velocity test is the same in both branches, so any motion above 0.03 takes the

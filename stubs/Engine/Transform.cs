@@ -37,10 +37,11 @@ namespace UnityEngine
             set { m_LocalPosition = value; }
         }
 
+        // A rotation set on a transform is normalized, as the engine does.
         public Quaternion localRotation
         {
             get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
+            set { m_LocalRotation = Quaternion.Normalized(value); }
         }
 
         public Vector3 localScale
@@ -58,7 +59,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-            set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+            set { m_LocalRotation = Quaternion.Normalized(m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value); }
         }
 
         internal Vector3 lossyScale
