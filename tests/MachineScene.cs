@@ -117,17 +117,17 @@ public abstract class MachineScene : SceneTest
         var tower = Part("Tower");
         Transform tube = Part("Tube", 0f, 5f, 0f, tower), drill = Part("Drill", 0f, 0f, 0f, tower);
         var rig = Prefab.AddComponent(type == CarType.PileDriver ? typeof(PileDriverTowerControl) : typeof(DrillCarControl));
-        Set(rig, "drill", drill, "tube", tube, "hook", Part("Hook", 0f, 8f, 0f, tower), "towerModel", tower, "DrillTagEvent", "Drill", "TubeTagEvent", "Tube", "HookTagEvent", "Hook",
-            "CraneTowerRotateAxis", "Tower", "leftTrack", new Material(), "rightTrack", new Material(),
-            "hydraulicSound", Add<AudioSource>(Part("Sound")), "drillMark", Part("DrillMark", 0f, 0f, 0f, drill),
-            "tubeMark", Part("TubeMark", 0f, 0f, 0f, tube), "DRILL_MIN_POSITION", min, "TUBE_MIN_POSITION", min,
-            "HOOK_MIN_POSITION", min, "DRILL_SPEED", drillSpeed);
+        Set(rig, "drill", drill, "tube", tube, "hook", Part("Hook", 0f, 8f, 0f, tower), "towerModel", tower,
+            "DrillTagEvent", "Drill", "TubeTagEvent", "Tube", "HookTagEvent", "Hook", "CraneTowerRotateAxis", "Tower",
+            "leftTrack", new Material(), "rightTrack", new Material(), "hydraulicSound", Add<AudioSource>(Part("Sound")),
+            "drillMark", Part("DrillMark", 0f, 0f, 0f, drill), "tubeMark", Part("TubeMark", 0f, 0f, 0f, tube),
+            "DRILL_MIN_POSITION", min, "TUBE_MIN_POSITION", min, "HOOK_MIN_POSITION", min, "DRILL_SPEED", drillSpeed);
     }
-}
 
-public class Near : IEqualityComparer<float>
-{
-    public bool Equals(float a, float b) => Math.Abs(a - b) < 1e-3f;
+    protected class Near : IEqualityComparer<float>
+    {
+        public bool Equals(float a, float b) => Math.Abs(a - b) < 1e-3f;
 
-    public int GetHashCode(float value) => 0;
+        public int GetHashCode(float value) => 0;
+    }
 }
