@@ -107,6 +107,7 @@ public class ExcavatorController : MonoBehaviour {
         {
             ApllyTrackOffset();
             HydraulicSound(false);
+            currentHydraulicStatus = false;
             return;
         }
 
