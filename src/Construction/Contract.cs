@@ -116,7 +116,7 @@ namespace Construction
             ScreenMissionText missionTextScreen = Singleton<GUIController>.Instance.FindScreenWithCast<ScreenMissionText>();
             // Passes a one-based number for the caption. The mission starts only after the player
             // finishes the briefing slides.
-            missionTextScreen.InitText(missionIndex + 1, CurrentMission.MissionDiscription, () => 
+            missionTextScreen.InitText(currentMissionIndex + 1, CurrentMission.MissionDiscription, () => 
             {
                 missions[currentMissionIndex].gameObject.SetActive(true);
                 missions[currentMissionIndex].StartMission(OnFinishMission);

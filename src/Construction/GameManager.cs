@@ -31,22 +31,24 @@ namespace Construction
         }
 
         /// <summary>
-        /// Persists across scene loads. Outside debug builds, debug is forced off and levels are
-        /// locked whatever the field defaults.
+        /// Persists across scene loads.
         /// </summary>
         void Awake()
         {
             Debug.Log("Game manager awake!");
             DontDestroyOnLoad(gameObject);
+        }
 
+        /// <summary>
+        /// Outside debug builds, debug is forced off and levels are locked whatever the field
+        /// defaults and the creator's flags (set after Awake).
+        /// </summary>
+        private void Start() {
             if(!Debug.isDebugBuild){
                 this.isDebug = false;
                 this.isLockLevels = true;
             }
 
-        }
-
-        private void Start() {
             Singleton<PlayerProfile>.Activate();
 
             StartCoroutine(ShowStartScreenEvent());
