@@ -18,7 +18,7 @@ public class CarTests : CarScene
         car.transform.position += new Vector3(0, 0, 10);
         bool[] Shown() => new[] { Get<GameObject>(screens[0], "panel").activeSelf, Get<GameObject>(screens[1], "panel").activeSelf, GeneralGui.activeSelf };
 
-        Assert.Equal(new Vector3(0, 6, -10), MainCamera.transform.position);
+        Assert.Equal(new Vector3(0, 3, -10), MainCamera.transform.position);
         Assert.Equal(new Vector3(0, 1, 5), addons.transform.position);
         Assert.Equal(new[] { true, false, true }, Shown());
         Cars.SwitchDrivingMode();

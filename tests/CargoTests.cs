@@ -170,7 +170,7 @@ public class CargoTests : CarScene
     [InlineData(false, true, new[] { 56f, 11f, 9f, 19f, 21f, 56f, 0f }, "0011001", 1)]
     [InlineData(false, true, new[] { 54f, 0f }, "00", 0)]
     [InlineData(false, false, new[] { 60f, 0f, 30f, 60f, 0f }, "01000", 1)]
-    [InlineData(true, true, new[] { 35f, 36f, -30f, -31f }, "0110", 1)]
+    [InlineData(true, true, new[] { 34.9f, 35.1f, -29.9f, -30.1f }, "0110", 1)]
     public void ScoopTiltThresholdsAndTerrainNeverUsedUp(bool loader, bool terrain, float[] tilts, string loaded, int given)
     {
         var go = Part("Scoop", null, 0, 2);
