@@ -126,6 +126,7 @@ namespace Construction
 			{
 				node.curDistance = float.MaxValue;
 				node.visited = false;
+				node.lastNode = null;
 			}
 		}
 
@@ -165,9 +166,8 @@ namespace Construction
 
 
 
-			// Only the destination itself was collected, so no chain of predecessors reached the
-			// source.
-			if (foundPath.Count == 1)
+			// The walk ran out of predecessors before the source, so no chain reaches it.
+			if (curPathNode == null)
 			{
 				foundPath = null;
 				Debug.Log("Path not found! Check links for nodes.");
