@@ -235,13 +235,6 @@ namespace UnityEngine
             set { m_OrthographicSize = value; }
         }
 
-        // Vertical, in degrees (perspective cameras).
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
         // Host side: how many times Render was called.
         public int renderCount
         {

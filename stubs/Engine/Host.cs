@@ -124,12 +124,6 @@ namespace UnityEngine
             Input.touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
         }
 
-        public static void SetScreenSize(int width, int height)
-        {
-            Screen.s_Width = width;
-            Screen.s_Height = height;
-        }
-
         // The inspector: sets a field of any access (searching base classes), or else a property.
         // Numbers are converted to the field's type.
         public static void Set(object target, string field, object value)
