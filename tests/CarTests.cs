@@ -205,9 +205,15 @@ public class CarTests : CarScene
         var crane = Part("Crane", Machine(CarType.ChargeCar).transform, 0, 2, 3);
         Box(crane, 1, true);
         Set(crane.AddComponent<ChargeCrane>(), "steamParticles", Part("Steam", crane.transform));
-        var pits = new[] { Pit(-3), Pit(3) };
+        var pits = new[] { Pit(-13), Pit(3), Pit(-3) };
 
-        Spawn(CarType.ConcreteMixer);
+        var truck = Spawn(CarType.ConcreteMixer);
+        Gui("Mix", 1);
+        Host.Run(10.1f);
+        Gui("Mix", 0);
+        Assert.False(pits[2].gameObject.activeSelf);
+        truck.transform.position += new Vector3(0, 0, -10);
+        Host.Frame(0.02f);
         Gui("Mix", 1);
         Host.Run(1);
         Gui("Mix", 0);
@@ -215,7 +221,7 @@ public class CarTests : CarScene
         Host.Run(0.98f);
         car.transform.position += new Vector3(0, 0, 10);
         Host.Run(1);
-        Assert.All(pits, pit => Assert.Equal(0.1f, Get<float>(pit, "level"), 2));
+        Assert.All(pits[..2], pit => Assert.Equal(0.1f, Get<float>(pit, "level"), 2));
         Assert.False(car.GetComponentInChildren<ChargeCrane>().steamParticles.activeSelf);
     }
 

@@ -42,15 +42,23 @@ public class GameFlowTests : ExampleTest
     [Fact]
     public void Mission_SpawnsTheExcavatorAndRunsReachThenFill()
     {
-        var events = Scenes.Contract.GetComponentInChildren<Mission>().gameObject.AddComponent<MissionEvents>();
-        Host.Set(events, "startEvents", new UnityEvent());
-        Host.Set(events, "finishEvents", new UnityEvent());
+        // The prefab's maker wires the mission's start to show a flag and the fill task's start to hide it.
+        var mission = Scenes.Contract.GetComponentInChildren<Mission>();
+        var flag = new GameObject("Flag");
+        flag.transform.SetParent(mission.transform, false);
+        flag.SetActive(false);
+        var wired = new MonoBehaviour[] { mission.gameObject.AddComponent<MissionEvents>(), mission.GetComponentInChildren<TaskFillContent>().gameObject.AddComponent<ExtTaskEvents>() };
+        for (var i = 0; i < 2; i++)
+        {
+            Host.Set(wired[i], "startEvents", new UnityEvent());
+            Host.Set(wired[i], "finishEvents", new UnityEvent());
+            Host.AddPersistentListener(Host.Get<UnityEvent>(wired[i], "startEvents"), flag, "SetActive", i == 0);
+        }
         StartMenu();
         Play(Scenes.Contract, 0, false);
-        var started = 0;
-        Host.Get<UnityEvent>(Scenes.Missions.CurrentContract.GetComponentsInChildren<MissionEvents>(true)[0], "startEvents").AddListener(() => started++);
+        Assert.Null(GameObject.Find("Flag"));
         PassBriefing();
-        Assert.Equal(1, started);
+        Assert.NotNull(GameObject.Find("Flag"));
         var car = Singleton<CarController>.Instance.CurrentCar;
         Assert.Equal(0, car.transform.position.y, 3);
         Assert.Equal(DrivingMode.DriveMode, Singleton<CarController>.Instance.GetDriveMode);
@@ -59,6 +67,7 @@ public class GameFlowTests : ExampleTest
         Assert.Equal("0 / 1", Scenes.StepsText.text);
         Program.DriveToPit();
         Assert.IsType<TaskFillContent>(Scenes.Missions.CurrentMission.CurrentTask);
+        Assert.Null(GameObject.Find("Flag"));
         Assert.Equal("0 / 2", Scenes.StepsText.text);
         Program.DigLoad();
         Assert.Equal("1 / 2", Scenes.StepsText.text);
@@ -148,9 +157,10 @@ public class GameFlowTests : ExampleTest
             Assert.Equal(fail < 3, Scenes.Lose.gameObject.activeSelf);
             Assert.Equal(fail == 3, Scenes.AutoComplete.gameObject.activeSelf);
             Assert.Equal(fail == 3, Profile.IsAutoCompleteShow);
+            Assert.Equal(fail, Host.Get<int>(Profile, "failedMissionCount"));
             if (fail < 3)
             {
-                Scenes.Lose.TryAgainClick();
+                Click(Scenes.Lose.TryAgainClick);
                 Host.Run(0.1f, Dt);
                 PassBriefing();
             }

@@ -9,8 +9,9 @@ namespace Construction
 		private void OnTriggerEnter(Collider collider)
 		{
 			var zone = collider.gameObject.GetComponent<ConcreteFillZone>();
-			// Keeps the first zone entered. Other zones are ignored until that one is left.
-			if (zone != null && nearZone == null)
+			// Keeps the first zone entered. Other zones are ignored until that one is left or hidden
+			// (a filled zone hides itself and is never left).
+			if (zone != null && (nearZone == null || !nearZone.gameObject.activeInHierarchy))
 			{
 				Debug.Log("Found concrete zone!");
 				nearZone = zone;

@@ -124,6 +124,13 @@ namespace UnityEngine
             Input.touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
         }
 
+        // The inspector: wires a persistent listener, as a scene's or prefab's maker does: the target's
+        // public method of that name, called with the bool argument.
+        public static void AddPersistentListener(Events.UnityEvent unityEvent, Object target, string methodName, bool argument)
+        {
+            unityEvent.AddPersistentListener(target, methodName, argument);
+        }
+
         // The inspector: sets a field of any access (searching base classes), or else a property.
         // Numbers are converted to the field's type.
         public static void Set(object target, string field, object value)

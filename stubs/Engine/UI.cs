@@ -89,10 +89,13 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    // Listeners added at run time; an Instantiate copy starts with none.
+    // Two kinds of listener: those wired in a scene or prefab by its maker (persistent: serialized, so
+    // an Instantiate copy calls them on the copy's objects) and those added at run time (not copied).
     [Serializable]
     public class UnityEvent
     {
+        [SerializeField]
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         [NonSerialized]
         private readonly List<UnityAction> m_Listeners = new List<UnityAction>();
 
@@ -101,12 +104,44 @@ namespace UnityEngine.Events
             m_Listeners.Add(call);
         }
 
+        internal void AddPersistentListener(Object target, string methodName, bool argument)
+        {
+            m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+        }
+
         public void Invoke()
         {
+            foreach (var call in m_PersistentCalls.ToArray())
+            {
+                call.Invoke();
+            }
             foreach (var listener in m_Listeners.ToArray())
             {
                 listener();
             }
+        }
+    }
+
+    // A public method of the target that takes the wired bool argument (as GameObject.SetActive).
+    [Serializable]
+    internal class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public bool argument;
+
+        internal void Invoke()
+        {
+            if (!target)
+            {
+                return;
+            }
+            var method = target.GetType().GetMethod(methodName, new[] { typeof(bool) });
+            if (method == null)
+            {
+                throw new MissingMethodException(target.GetType().Name, methodName);
+            }
+            method.Invoke(target, new object[] { argument });
         }
     }
 }

@@ -669,32 +669,33 @@ namespace UnityEngine
             return !ReferenceEquals(ra, rb);
         }
 
-        // Trigger enter and exit, from the overlap of the colliders' world boxes.
-        internal static void UpdateContacts(bool exitsOnly)
+        // Trigger enter and exit, from the overlap of the colliders' world boxes; forgetOnly (after the
+        // frame's destroys, on a scene load) only forgets the pairs of colliders that are gone.
+        internal static void UpdateContacts(bool forgetOnly)
         {
             foreach (var pair in new List<KeyValuePair<long, Collider[]>>(s_Contacts))
             {
                 Collider a = pair.Value[0], b = pair.Value[1];
-                var still = a.IsOn && b.IsOn;
-                if (still && !exitsOnly)
+                // A collider turned off, deactivated or destroyed leaves its pairs without an exit.
+                if (!a.IsOn || !b.IsOn || Doomed(a) || Doomed(b))
                 {
-                    still = Pairs(a, b) && a.bounds.Intersects(b.bounds);
+                    s_Contacts.Remove(pair.Key);
                 }
-                if (!still)
+                else if (!forgetOnly && !(Pairs(a, b) && a.bounds.Intersects(b.bounds)))
                 {
                     s_Contacts.Remove(pair.Key);
                     SendTrigger(a, b, false);
                     SendTrigger(b, a, false);
                 }
             }
-            if (exitsOnly)
+            if (forgetOnly)
             {
                 return;
             }
             var on = new List<Collider>();
             foreach (var c in components)
             {
-                if (c is Collider collider && collider.IsOn)
+                if (c is Collider collider && collider.IsOn && !Doomed(collider))
                 {
                     on.Add(collider);
                 }
@@ -720,7 +721,7 @@ namespace UnityEngine
                         continue;
                     }
                     var key = Key(a, b);
-                    if (s_Contacts.ContainsKey(key) || !boxes[i].Intersects(boxes[j]) || !a.IsOn || !b.IsOn)
+                    if (s_Contacts.ContainsKey(key) || !boxes[i].Intersects(boxes[j]) || !a.IsOn || !b.IsOn || Doomed(a) || Doomed(b))
                     {
                         continue;
                     }
@@ -729,6 +730,19 @@ namespace UnityEngine
                     SendTrigger(b, a, true);
                 }
             }
+        }
+
+        // Destroyed during this frame: the engine takes it out of the physics step at once.
+        private static bool Doomed(Component c)
+        {
+            for (var t = c.transform; !(t is null); t = t.m_Parent)
+            {
+                if (t.gameObject.markedForDestroy)
+                {
+                    return true;
+                }
+            }
+            return c.markedForDestroy;
         }
 
         // To the collider's own object and, when it is another one, the object of its rigidbody.
@@ -751,7 +765,7 @@ namespace UnityEngine
             var args = new object[] { other };
             foreach (var c in go.components.ToArray())
             {
-                if (c is MonoBehaviour mb && mb.enabledState && !mb.destroyed)
+                if (c is MonoBehaviour mb && mb.enabledState && !mb.destroyed && !mb.markedForDestroy)
                 {
                     var messages = Messages.Of(mb.GetType());
                     Send(mb, enter ? messages.OnTriggerEnter : messages.OnTriggerExit, args);
