@@ -74,15 +74,15 @@ public class ExcavatorController : MonoBehaviour {
 
     private GUIController guiController;
 
-    void Start()
+    void Awake()
     {
         rb = GetComponent<Rigidbody>();
 
-        // rotation.z is a quaternion component, not degrees, so these start values are small
-        // numbers added to degree limits below.
-        initialHoleArmAngle = holeArm.rotation.z;
-        initialSmallArmAngle = smallArm.rotation.z;
-        initialScoopAngle = scoop.rotation.z;
+        // Start angles in degrees, read as ApllyRotationTransform reads the current angle, so
+        // the degree limits below are taken from the authored pose.
+        initialHoleArmAngle = holeArm.localEulerAngles.z > 180 ? holeArm.localEulerAngles.z - 360 : holeArm.localEulerAngles.z;
+        initialSmallArmAngle = smallArm.localEulerAngles.z > 180 ? smallArm.localEulerAngles.z - 360 : smallArm.localEulerAngles.z;
+        initialScoopAngle = scoop.localEulerAngles.z > 180 ? scoop.localEulerAngles.z - 360 : scoop.localEulerAngles.z;
 
         currentHydraulicStatus = false;
         var carControl = GetComponent<Car>();

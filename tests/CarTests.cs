@@ -47,13 +47,12 @@ public class CarTests : CarScene
     [Fact]
     public void ExcavatorWorksStandingAndScrollsTracksMoving()
     {
-        Excavator();
-        var car = Spawn(CarType.Excavator);
+        Get<Transform>(Excavator().GetComponent<ExcavatorController>(), "holeArm").localEulerAngles = new Vector3(0, 0, 20);
+        var car = Spawn(CarType.Excavator, DrivingMode.WorkMode);
         var control = car.GetComponent<ExcavatorController>();
         var body = car.GetComponent<Rigidbody>();
         var sound = car.GetComponent<AudioSource>();
         Transform T(string field) => Get<Transform>(control, field);
-        Cars.SwitchDrivingMode();
         Assert.True(body.isKinematic);
         Cars.SwitchDrivingMode();
         Assert.False(body.isKinematic);
@@ -65,7 +64,7 @@ public class CarTests : CarScene
         Hold("Scoop", -1, 6);
         Assert.True(sound.isPlaying);
         Assert.Equal(120, T("tower").localEulerAngles.y, 2);
-        Assert.InRange(Roll(T("holeArm")), 30, 30.41f);
+        Assert.InRange(Roll(T("holeArm")), 50, 50.41f);
         Assert.InRange(Roll(T("smallArm")), 60, 60.41f);
         Assert.InRange(Roll(T("scoop")), -80.41f, -80);
 
@@ -75,12 +74,12 @@ public class CarTests : CarScene
         body.velocity = new Vector3(0, 0, 2);
         Host.Run(1);
         Assert.False(sound.isPlaying);
-        Assert.InRange(Roll(T("holeArm")), 30, 30.41f);
+        Assert.InRange(Roll(T("holeArm")), 50, 50.41f);
         Assert.Equal(-0.1f, Get<Material>(control, "leftTrack").mainTextureOffset.y, 3);
         body.velocity = Vector3.zero;
         Host.Run(0.1f);
         Assert.True(sound.isPlaying);
-        Assert.InRange(Roll(T("holeArm")), 28, 29);
+        Assert.InRange(Roll(T("holeArm")), 48, 49);
     }
 
     [Fact]

@@ -216,5 +216,11 @@ public class CargoTests : CarScene
         car.transform.position -= new Vector3(0, 0, 10);
         Host.Run(0.1f);
         Assert.Equal(2, hill.Types.Count);
+        // Empty now: entering again gives nothing.
+        car.transform.position += new Vector3(0, 0, 10);
+        Host.Frame(0.02f);
+        car.transform.position -= new Vector3(0, 0, 10);
+        Host.Run(0.1f);
+        Assert.Equal(2, hill.Types.Count);
     }
 }

@@ -106,13 +106,16 @@ public class TaskTests : TaskScene
         {
             Scene(CarType.Truck);
             nav = Nav(0f, 20f);
+            Part<Collider>(CarPrefab.transform, Z(3f)); // untagged, as a scoop
             var task = AddTask<TaskReach>(1);
             Host.Set(task, "reachZone", Part<ReachZone>(task.transform, Z(20f), 2f));
         });
         StartMission();
         Host.Frame(0.02f);
         Assert.Equal("P0,20", Target);
-        Move(Car, Z(10f), 2f);
+        Move(Car, Z(10f), 1.6f);
+        Assert.Equal("P0,20", Target);
+        Move(Car, Z(10f), 0.4f);
         Assert.Empty(nav.currentPath);
         Assert.Null(Cam.GetComponentInChildren<NavigationArrow>());
         Assert.Null(Result);

@@ -70,7 +70,7 @@ namespace Construction
 
         private void Update()
         {
-            if (nearZoneForUnloading != null && contentStorage.CurrentContent != null)
+            if (nearZoneForUnloading != null && contentStorage.CurrentContent != null && contentStorage.CurrentContent.Count > 0)
             {
                 // The cross product of right with world up is a horizontal vector perpendicular to
                 // the right axis. The angle of up against it, minus 90, is a signed tilt about the

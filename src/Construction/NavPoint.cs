@@ -31,9 +31,9 @@ namespace Construction
 		{
 			var otherObj = collider.gameObject;
 
-			// Fires only once while something stays inside; the tag passed to
-			// SetPlayerReachedFunction is stored but not checked here.
-			if (onPlayerReached != null && currentPlayer == null)
+			// Fires only for a body with the tag passed to SetPlayerReachedFunction, and only once
+			// while it stays inside.
+			if (onPlayerReached != null && currentPlayer == null && otherObj.CompareTag(playerTag))
 			{
 				onPlayerReached(this);
 				currentPlayer = collider.gameObject;
