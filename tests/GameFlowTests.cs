@@ -1,3 +1,4 @@
+using System.IO;
 using Construction;
 using UnityEngine;
 using UnityEngine.Events;
@@ -133,9 +134,8 @@ public class GameFlowTests : ExampleTest
     }
 
     [Fact]
-    public void Failures_ShowLoseThenAutoComplete_AndASuccessClearsThem()
+    public void Failures_ShowLoseThenAutoComplete_WhoseButtonsReplayAndComplete()
     {
-        Host.IsDebugBuild = true;
         StartMenu();
         var contract = Scenes.BuildContract(4, 1000, 1);
         var cliff = new GameObject("Cliff");
@@ -143,20 +143,32 @@ public class GameFlowTests : ExampleTest
         Box(cliff, 2, true);
         Host.Set(cliff.AddComponent<MissionLoseTrigger>(), "playerTag", "Player");
         Play(contract, 0);
-        for (var fail = 1; fail <= 3; fail++)
+        for (var fail = 1; fail <= 4; fail++)
         {
             Assert.Equal(fail < 3, Scenes.Lose.gameObject.activeSelf);
-            Assert.Equal(fail == 3, Scenes.AutoComplete.gameObject.activeSelf);
-            Assert.Equal(fail == 3, Profile.IsAutoCompleteShow);
-            if (fail < 3)
+            Assert.Equal(fail >= 3, Scenes.AutoComplete.gameObject.activeSelf);
+            Assert.Equal(fail >= 3, Profile.IsAutoCompleteShow);
+            if (fail < 4)
             {
-                Scenes.Lose.TryAgainClick();
+                var failed = Scenes.Missions.CurrentContract;
+                if (fail < 3)
+                {
+                    Scenes.Lose.TryAgainClick();
+                }
+                else
+                {
+                    Scenes.AutoComplete.TryAgainClick();
+                }
                 Host.Run(0.1f, Dt);
+                Assert.NotSame(failed, Scenes.Missions.CurrentContract);
                 PassBriefing();
             }
         }
-        OnPause(pause => pause.DebugNextMission());
-        Assert.False(Profile.IsAutoCompleteShow);
+        Scenes.AutoComplete.CompleteClick();
+        Assert.True(Scenes.Completed.gameObject.activeSelf);
+        var save = File.ReadAllText(Path.Combine(Host.PersistentDataPath, "playerProfile.json"));
+        Assert.Contains("\"failedMissingCount\": 0", save);
+        Assert.Contains("\"maxUnlockedMission\": 1", save);
     }
 
     [Theory]
