@@ -1,3 +1,4 @@
+using System.IO;
 using Construction;
 using UnityEngine;
 using UnityEngine.Events;
@@ -142,9 +143,8 @@ public class GameFlowTests : ExampleTest
     }
 
     [Fact]
-    public void Failures_ShowLoseThenAutoComplete_AndASuccessClearsThem()
+    public void Failures_ShowLoseThenAutoComplete_WhoseButtonsReplayAndComplete()
     {
-        Host.IsDebugBuild = true;
         StartMenu();
         var contract = Scenes.BuildContract(4, 1000, 1);
         var cliff = new GameObject("Cliff");
@@ -152,21 +152,26 @@ public class GameFlowTests : ExampleTest
         Box(cliff, 2, true);
         Host.Set(cliff.AddComponent<MissionLoseTrigger>(), "playerTag", "Player");
         Play(contract, 0);
-        for (var fail = 1; fail <= 3; fail++)
+        for (var fail = 1; fail <= 4; fail++)
         {
             Assert.Equal(fail < 3, Scenes.Lose.gameObject.activeSelf);
-            Assert.Equal(fail == 3, Scenes.AutoComplete.gameObject.activeSelf);
-            Assert.Equal(fail == 3, Profile.IsAutoCompleteShow);
+            Assert.Equal(fail >= 3, Scenes.AutoComplete.gameObject.activeSelf);
+            Assert.Equal(fail >= 3, Profile.IsAutoCompleteShow);
             Assert.Equal(fail, Host.Get<int>(Profile, "failedMissionCount"));
-            if (fail < 3)
+            if (fail < 4)
             {
-                Click(Scenes.Lose.TryAgainClick);
+                var failed = Scenes.Missions.CurrentContract;
+                Click(fail < 3 ? Scenes.Lose.TryAgainClick : Scenes.AutoComplete.TryAgainClick);
                 Host.Run(0.1f, Dt);
+                Assert.NotSame(failed, Scenes.Missions.CurrentContract);
                 PassBriefing();
             }
         }
-        OnPause(pause => pause.DebugNextMission());
-        Assert.False(Profile.IsAutoCompleteShow);
+        Scenes.AutoComplete.CompleteClick();
+        Assert.True(Scenes.Completed.gameObject.activeSelf);
+        var save = File.ReadAllText(Path.Combine(Host.PersistentDataPath, "playerProfile.json"));
+        Assert.Contains("\"failedMissingCount\": 0", save);
+        Assert.Contains("\"maxUnlockedMission\": 1", save);
     }
 
     [Theory]
