@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// Plays one short game as a player would: the intro dialog, a purchase in the shop, the first
+/// Plays one short game as a player would: the welcome dialog, a purchase in the shop, the first
 /// contract (drive the excavator to the pit, dig two loads into the dump zone) and its reward.
 /// Lines starting with "> " are the player's side; the rest is the game's own log.
 /// </summary>

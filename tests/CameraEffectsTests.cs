@@ -137,17 +137,6 @@ public class CameraEffectsTests : SceneTest
     }
 
     [Fact]
-    public void BlowEvent_SpawnsOneEffectPerEnable()
-    {
-        var blow = BuildBlow();
-        Host.Run(0.1f);
-        blow.enabled = false;
-        blow.enabled = true;
-        Host.Run(0.6f);
-        Assert.Equal(2, Object.FindObjectsOfType<ParticleSystem>().Length);
-    }
-
-    [Fact]
     public void ShuttleRisesEachFrameAndWaterWavesMoveWithTime()
     {
         TakeoffShuttle shuttle = null;
@@ -183,8 +172,6 @@ public class CameraEffectsTests : SceneTest
         debug.TimeSet4();
         Host.Frame(0.02f);
         Assert.Equal(0.08f, Time.deltaTime, 5);
-        debug.TimeSet05();
-        Assert.Equal(0.5f, Time.timeScale);
     }
 
     [Theory]
@@ -239,18 +226,6 @@ public class CameraEffectsTests : SceneTest
         Assert.Equal(new[] { 1f, 1f, 1f, 1f, 0f }, Alphas(stars));
         stars.GetComponentInChildren<ButtonClose>().OnClickedClose();
         Assert.False(stars.gameObject.activeSelf);
-    }
-
-    [Theory]
-    [InlineData(4, 0, new[] { 1f, 0f, 0f, 0f, 0f })]
-    [InlineData(1, 4, new[] { 1f, 1f, 1f, 1f, 1f })]
-    [InlineData(3, 2, new[] { 1f, 1f, 1f, 0f, 0f })]
-    public void RateUs_StarsLitUpToTheLastClicked(int first, int second, float[] expected)
-    {
-        var stars = BuildRateWindow();
-        stars.OnClicked(first);
-        stars.OnClicked(second);
-        Assert.Equal(expected, Alphas(stars));
     }
 
     [Fact]

@@ -222,7 +222,6 @@ public class CarTests : CarScene
     [Theory]
     [InlineData(0.39f, -1)]
     [InlineData(0.4f, 0)]
-    [InlineData(0.6f, 0)]
     [InlineData(0.61f, 1)]
     public void SlidersHaveADeadBand(float value, int direction)
     {

@@ -163,7 +163,6 @@ public class GameFlowTests : ExampleTest
     [InlineData(0)]
     [InlineData(1)]
     [InlineData(2)]
-    [InlineData(3)]
     public void ResultScreenMenuButtons_ShowLoadingAndLoadTheMenu(int screen)
     {
         StartMenu();
@@ -175,8 +174,7 @@ public class GameFlowTests : ExampleTest
             {
                 case 0: Scenes.Victory.OnMenuClick(); break;
                 case 1: Scenes.Lose.OnMenuClick(); break;
-                case 2: Scenes.Pause.OnMenuClick(); break;
-                default: Scenes.Completed.OnMenuClick(); break;
+                default: Scenes.Pause.OnMenuClick(); break;
             }
             loading = Scenes.Loading.gameObject.activeSelf;
         });

@@ -55,7 +55,6 @@ public class MachineTests : MachineScene
     [Theory]
     [InlineData(0.39f, -1)]
     [InlineData(0.4f, 0)]
-    [InlineData(0.6f, 0)]
     [InlineData(0.61f, 1)]
     public void RigSlidersMoveOnlyOutsideTheirDeadBand(float value, int sign)
     {

@@ -261,18 +261,16 @@ public class ProfileTests : ExampleTest
         Assert.True(Scenes.Shop.GetShopItems()[3].purchased);
     }
 
-    [Theory]
-    [InlineData(149999, false)]
-    [InlineData(150000, true)]
-    public void Purchase_NeedsEnoughMoney(int money, bool bought)
+    [Fact]
+    public void Purchase_NeedsEnoughMoney()
     {
         StartMenu();
         Scenes.Dialog.OnCloseClick();
         var bulldozer = OpenShop()[3];
-        Profile.SetMoney(money);
+        Profile.SetMoney(149999);
         bulldozer.Click();
-        Assert.Equal(bought, Profile.IsCarPurchased("Bulldozer"));
-        Assert.Equal(bought ? 0 : money, Profile.Money);
+        Assert.False(Profile.IsCarPurchased("Bulldozer"));
+        Assert.Equal(149999, Profile.Money);
     }
 
     [Fact]

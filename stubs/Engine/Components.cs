@@ -24,23 +24,15 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         private bool m_Playing;
-        private int m_PlayCount;
 
         public bool isPlaying
         {
             get { return m_Playing; }
         }
 
-        // Host side: how many times Play was called.
-        public int playCount
-        {
-            get { return m_PlayCount; }
-        }
-
         public void Play()
         {
             m_Playing = true;
-            m_PlayCount++;
         }
 
         public void Stop()
@@ -193,7 +185,6 @@ namespace UnityEngine
         private float m_OrthographicSize = 5f;
         [SerializeField]
         private float m_FieldOfView = 60f;
-        private int m_RenderCount;
 
         // The first enabled camera tagged "MainCamera" on an active scene object.
         public static Camera main
@@ -235,15 +226,8 @@ namespace UnityEngine
             set { m_OrthographicSize = value; }
         }
 
-        // Host side: how many times Render was called.
-        public int renderCount
-        {
-            get { return m_RenderCount; }
-        }
-
         public void Render()
         {
-            m_RenderCount++;
         }
 
         // Pixels from the bottom left of the target texture (or of the screen), z = depth in front.
@@ -324,22 +308,6 @@ namespace UnityEngine
         [SerializeField]
         private TerrainData m_TerrainData;
 
-        // The first enabled terrain on an active scene object.
-        public static Terrain activeTerrain
-        {
-            get
-            {
-                foreach (var c in World.components)
-                {
-                    if (c is Terrain terrain && !terrain.destroyed && terrain.enabled && terrain.gameObject.IsLive)
-                    {
-                        return terrain;
-                    }
-                }
-                return null;
-            }
-        }
-
         public TerrainData terrainData
         {
             get { return m_TerrainData; }
@@ -356,13 +324,11 @@ namespace UnityEngine
         public int heightmapResolution
         {
             get { return m_Heights.GetLength(0); }
-            set { m_Heights = new float[Math.Max(1, value), Math.Max(1, value)]; }
         }
 
         public Vector3 size
         {
             get { return m_Size; }
-            set { m_Size = value; }
         }
 
         public float[,] GetHeights(int xBase, int yBase, int width, int height)

@@ -18,10 +18,6 @@ namespace UnityEngine
         internal bool isPrefabRoot;
         internal bool keptOnLoad;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;

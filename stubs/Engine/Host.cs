@@ -32,8 +32,8 @@ namespace UnityEngine
         }
 
         // A clean engine: every object destroyed (OnDisable and OnDestroy still reach awake scene
-        // components), no scenes, time 0, scale 1, no input, release build, no URLs, no errors,
-        // a 1280x720 screen. PersistentDataPath is kept.
+        // components), no scenes, time 0, scale 1, no input, release build, no URLs, no errors.
+        // PersistentDataPath is kept.
         public static void Reset()
         {
             World.Reset();
@@ -42,8 +42,6 @@ namespace UnityEngine
             IsDebugBuild = false;
             OpenedUrls.Clear();
             Errors.Clear();
-            Screen.s_Width = 1280;
-            Screen.s_Height = 720;
             RenderTexture.active = null;
         }
 

@@ -559,26 +559,6 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
         }
-
-        public float x
-        {
-            get { return m_X; }
-        }
-
-        public float y
-        {
-            get { return m_Y; }
-        }
-
-        public float width
-        {
-            get { return m_Width; }
-        }
-
-        public float height
-        {
-            get { return m_Height; }
-        }
     }
 
     public struct Ray
@@ -621,21 +601,6 @@ namespace UnityEngine
             empty = false;
         }
 
-        public Vector3 center
-        {
-            get { return m_Center; }
-        }
-
-        public Vector3 size
-        {
-            get { return m_Extents * 2f; }
-        }
-
-        public Vector3 extents
-        {
-            get { return m_Extents; }
-        }
-
         public Vector3 min
         {
             get { return m_Center - m_Extents; }
@@ -656,11 +621,6 @@ namespace UnityEngine
             return aMin.x <= bMax.x && aMax.x >= bMin.x
                 && aMin.y <= bMax.y && aMax.y >= bMin.y
                 && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
-        public override string ToString()
-        {
-            return "Center: " + m_Center + ", Extents: " + m_Extents;
         }
     }
 }

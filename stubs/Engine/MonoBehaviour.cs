@@ -1,7 +1,6 @@
 // Stand-in for the game engine (UnityEngine): MonoBehaviour, its coroutines and delayed calls.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -47,17 +46,14 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal int waitFrame;
         internal double waitUntil;
-        internal Coroutine waitFor;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
             this.routine = routine;
-            stack.Push(routine);
         }
     }
 

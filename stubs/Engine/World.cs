@@ -473,10 +473,7 @@ namespace UnityEngine
                     {
                         mb.started = true;
                         any = true;
-                        if (Send(mb, Messages.Of(mb.GetType()).Start, null) is IEnumerator routine && mb.gameObject.IsLive)
-                        {
-                            StartCoroutine(mb, routine);
-                        }
+                        Send(mb, Messages.Of(mb.GetType()).Start, null);
                     }
                 }
                 if (!any)
@@ -497,45 +494,28 @@ namespace UnityEngine
 
         private static void Step(Coroutine co)
         {
-            while (!co.done)
+            bool moved;
+            try
             {
-                var top = co.stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Report(e);
-                    End(co);
-                    return;
-                }
-                if (co.done)
-                {
-                    return;
-                }
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    if (co.stack.Count == 0)
-                    {
-                        End(co);
-                        return;
-                    }
-                    continue;
-                }
-                var current = top.Current;
-                if (current is IEnumerator nested)
-                {
-                    co.stack.Push(nested);
-                    continue;
-                }
-                co.waitFrame = frameCount;
-                co.waitUntil = current is WaitForSeconds wait ? Time.s_Time + wait.seconds : double.MinValue;
-                co.waitFor = current as Coroutine;
+                moved = co.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Report(e);
+                End(co);
                 return;
             }
+            if (co.done)
+            {
+                return;
+            }
+            if (!moved)
+            {
+                End(co);
+                return;
+            }
+            co.waitFrame = frameCount;
+            co.waitUntil = co.routine.Current is WaitForSeconds wait ? Time.s_Time + wait.seconds : double.MinValue;
         }
 
         private static void End(Coroutine co)
@@ -582,7 +562,7 @@ namespace UnityEngine
                     End(co);
                     continue;
                 }
-                if (frameCount <= co.waitFrame || Time.s_Time < co.waitUntil - TimeTolerance || (co.waitFor != null && !co.waitFor.done))
+                if (frameCount <= co.waitFrame || Time.s_Time < co.waitUntil - TimeTolerance)
                 {
                     continue;
                 }
