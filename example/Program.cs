@@ -31,10 +31,9 @@ public static class Program
         Host.Run(0.1f, Dt);
 
         Say("opens the shop");
-        Scenes.Shop.gameObject.SetActive(true);
-        Host.Frame(Dt);
-        var buttons = Scenes.ShopButtons();
-        Host.Frame(Dt);
+        Scenes.Gui.showScreen(Scenes.ShopWindow);
+        Host.Run(0.04f, Dt);
+        var buttons = Scenes.ShopWindow.GetComponentsInChildren<ShopItemButton>();
         foreach (var button in buttons)
         {
             var item = Host.Get<Button>(button, "itemButton");
@@ -49,10 +48,17 @@ public static class Program
         Host.Frame(Dt);
         Say("garage shows: " + string.Join(", ", Host.Get<CarInGarage[]>(Scenes.Garage, "cars").Where(c => c.carModel.activeSelf).Select(c => c.type)));
 
-        Say("takes contract " + Scenes.ContractId);
-        MissionController.selectContractPrefab = Scenes.Contract;
-        MissionController.selectMissionIndex = 0;
-        SceneManager.LoadScene(GameManager.GAME_SCENE_NAME);
+        Say("opens the contracts");
+        Scenes.Gui.showScreen(Scenes.Contracts);
+        foreach (var item in Scenes.Contracts.GetComponentsInChildren<Button>())
+        {
+            Say("  " + item.GetComponentInChildren<Text>().text + ": " + (item.GetComponentInChildren<Image>(true).gameObject.activeSelf ? "finished" : item.interactable ? "open" : "locked"));
+        }
+        Say("chooses contract " + Scenes.ContractId);
+        Scenes.Contracts.OnContractClick(0);
+        Say("  missions offered: " + string.Join(", ", Scenes.MissionsPopup.GetComponentsInChildren<Button>().Where(b => b.interactable).Select(b => b.GetComponentInChildren<Text>().text)));
+        Say("chooses mission 1");
+        Scenes.Contracts.OnMissionClick(0);
         Host.Run(0.3f, Dt);
         while (Scenes.Briefing.gameObject.activeSelf)
         {

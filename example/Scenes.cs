@@ -17,6 +17,8 @@ public static class Scenes
 
     public static CarsConfig Cars;
     public static GameObject Contract, Excavator, ExcavatorGui, ShopButton, Marker, Arrow;
+    public static Button ChoiceButton;
+    public static ContractsConfig ContractsConfig;
 
     // Menu scene.
     public static GUIController Gui;
@@ -24,6 +26,9 @@ public static class Scenes
     public static Text DialogText;
     public static StoryController Story;
     public static Shop Shop;
+    public static ScreenShop ShopWindow;
+    public static ScreenContracts Contracts;
+    public static GameObject MissionsPopup;
     public static Garage Garage;
 
     // Game scene (Gui too).
@@ -52,6 +57,7 @@ public static class Scenes
         ExcavatorGui = BuildCarGui();
         Excavator = BuildExcavator();
         ShopButton = BuildShopButton();
+        ChoiceButton = BuildChoiceButton();
         Cars = ScriptableObject.CreateInstance<CarsConfig>();
         Cars.cars = new[]
         {
@@ -61,6 +67,14 @@ public static class Scenes
             new CarConfig { carType = CarType.Bulldozer, name = "car.bulldozer", cost = BulldozerCost, sprite = new Sprite() },
         };
         Contract = BuildContract(ContractId, Reward, 1);
+        var missions = ScriptableObject.CreateInstance<MissionsConfig>();
+        missions.contractId = ContractId;
+        missions.missions = new List<MissionConfig> { new MissionConfig { carType = "Excavator" } };
+        ContractsConfig = ScriptableObject.CreateInstance<ContractsConfig>();
+        ContractsConfig.contracts = new[]
+        {
+            new ContractConfig { id = ContractId, contractName = "The pit by the road", prefab = Contract, missionsConfig = missions },
+        };
         Host.RegisterScene(GameManager.MENU_SCENE_NAME, BuildMenu);
         Host.RegisterScene(GameManager.GAME_SCENE_NAME, BuildGame);
     }
@@ -188,22 +202,14 @@ public static class Scenes
         return root;
     }
 
-    /// <summary>
-    /// The work of the shop window that src/ lacks: a button per shop item, its click buying the
-    /// item. Their Start shows them in the next frame.
-    /// </summary>
-    public static List<ShopItemButton> ShopButtons()
+    // A contract's or a mission's button in the contract choice: a caption, and a hidden image
+    // that marks a finished contract.
+    private static Button BuildChoiceButton()
     {
-        var buttons = new List<ShopItemButton>();
-        foreach (var item in Shop.GetShopItems())
-        {
-            var button = Object.Instantiate(ShopButton).GetComponent<ShopItemButton>();
-            button.transform.SetParent(Shop.transform, false);
-            button.Init(item, Shop.PurchaseItem);
-            buttons.Add(button);
-        }
-
-        return buttons;
+        var root = Host.Prefab("ChoiceButton");
+        Child(root, "Caption").AddComponent<Text>();
+        Child(root, "Finished").AddComponent<Image>().gameObject.SetActive(false);
+        return root.AddComponent<Button>();
     }
 
     private static void BuildMenu()
@@ -229,10 +235,22 @@ public static class Scenes
         Host.Set(bonus.gameObject.AddComponent<ContractFinishedCondition>(), "contractId", ContractId);
         Host.Set(bonus.gameObject.AddComponent<ChangeMoneyAction>(), "money", 50000);
 
-        // The shop and garage windows are hidden until the player opens them.
-        Shop = new GameObject("Shop").AddComponent<Shop>();
+        // The shop window and contract choice are screens; they and the garage are hidden until
+        // the player opens them.
+        ShopWindow = AddScreen<ScreenShop>();
+        Shop = ShopWindow.gameObject.AddComponent<Shop>();
         Host.Set(Shop, "cars", Cars);
-        Shop.gameObject.SetActive(false);
+        Host.Set(ShopWindow, "shop", Shop);
+        Host.Set(ShopWindow, "buttonPrefab", ShopButton.GetComponent<ShopItemButton>());
+        Contracts = AddScreen<ScreenContracts>();
+        Host.Set(Contracts, "contractsConfig", ContractsConfig);
+        Host.Set(Contracts, "contractPrefab", ChoiceButton);
+        Host.Set(Contracts, "contractsList", Child(Contracts.gameObject, "List").transform);
+        Host.Set(Contracts, "missionPrefab", ChoiceButton);
+        MissionsPopup = Child(Contracts.gameObject, "MissionsPopup");
+        MissionsPopup.SetActive(false);
+        Host.Set(Contracts, "missionsPopup", MissionsPopup);
+        AddScreen<ScreenLoading>();
         Garage = new GameObject("Garage").AddComponent<Garage>();
         var models = new List<CarInGarage>();
         foreach (var config in Cars.cars)

@@ -1,6 +1,7 @@
 using Construction;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 using Xunit;
 
 public class GameFlowTests : ExampleTest
@@ -37,6 +38,29 @@ public class GameFlowTests : ExampleTest
         Assert.False(Scenes.Briefing.gameObject.activeSelf);
         Assert.True(Scenes.Missions.CurrentMission.gameObject.activeSelf);
         Assert.Equal(CarType.Excavator, Singleton<CarController>.Instance.CurrentCarType);
+    }
+
+    [Fact]
+    public void ContractChoice_StartsTheChosenMission_AndRefusesALockedOne()
+    {
+        StartMenu();
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        var contract = Scenes.ContractsConfig.contracts[0];
+        contract.prefab = Scenes.BuildContract(0, 1000, 2);
+        contract.missionsConfig.missions.Add(new MissionConfig());
+        Scenes.Gui.showScreen(Scenes.Contracts);
+        Assert.Equal("The pit by the road", Scenes.Contracts.GetComponentInChildren<Text>().text);
+        Scenes.Contracts.OnContractClick(0);
+        Assert.False(Scenes.MissionsPopup.GetComponentsInChildren<Button>()[1].interactable);
+        Click(() => Scenes.Contracts.OnMissionClick(1));
+        Assert.Null(MissionController.selectContractPrefab);
+        Profile.FinishMission(0, 0);
+        Click(() => Scenes.Contracts.OnMissionClick(1));
+        Host.Run(0.3f, Dt);
+        Assert.Equal(1, Scenes.Missions.CurrentMission.MissionNumber);
+        Assert.Contains("ContractsOpened", log.ToString());
+        Assert.Contains("ContractPopupOpened", log.ToString());
     }
 
     [Fact]

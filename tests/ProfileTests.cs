@@ -67,13 +67,11 @@ public abstract class ExampleTest : SceneTest
         Host.Frame(Dt);
     }
 
-    protected static List<ShopItemButton> OpenShop()
+    protected static ShopItemButton[] OpenShop()
     {
-        Scenes.Shop.gameObject.SetActive(true);
-        Host.Frame(Dt);
-        var buttons = Scenes.ShopButtons();
-        Host.Frame(Dt);
-        return buttons;
+        Scenes.Gui.showScreen(Scenes.ShopWindow);
+        Host.Run(0.04f, Dt);
+        return Scenes.ShopWindow.GetComponentsInChildren<ShopItemButton>();
     }
 }
 
@@ -247,9 +245,7 @@ public class ProfileTests : ExampleTest
         Assert.True(Host.Get<Image>(locked, "lockImage").gameObject.activeSelf);
         Assert.False(Host.Get<Button>(locked, "itemButton").interactable);
         Scenes.Dialog.OnCloseClick();
-        Scenes.Shop.UpdateShopItems();
-        var buttons = Scenes.ShopButtons();
-        Host.Frame(Dt);
+        var buttons = OpenShop();
         Assert.Equal(new[] { 1, 2, 3, 4 }, Scenes.Shop.GetShopItems().Select(item => item.id));
         Assert.False(Host.Get<Button>(buttons[0], "itemButton").interactable);
         Assert.Equal("Bulldozer", Host.Get<Text>(buttons[3], "caption").text);
@@ -259,6 +255,26 @@ public class ProfileTests : ExampleTest
         Assert.Equal(1050000, Profile.Money);
         Assert.True(Profile.IsCarPurchased("Bulldozer"));
         Assert.True(Scenes.Shop.GetShopItems()[3].purchased);
+    }
+
+    [Fact]
+    public void ShopWindow_RaisesShopOpened_AndSellsACarOnce()
+    {
+        StartMenu();
+        Scenes.Dialog.OnCloseClick();
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        var bulldozer = OpenShop()[3];
+        for (var click = 0; click < 2; click++)
+        {
+            // The engine's button passes on a click only while interactable.
+            if (Host.Get<Button>(bulldozer, "itemButton").interactable)
+            {
+                bulldozer.Click();
+            }
+        }
+        Assert.Equal(1050000, Profile.Money);
+        Assert.Contains("Raise story event: ShopOpened", log.ToString());
     }
 
     [Theory]
