@@ -738,7 +738,7 @@ namespace UnityEngine
 
         private static void SendTriggerTo(GameObject go, Collider other, bool enter)
         {
-            if (!go.IsLive)
+            if (!go.IsLive || Doomed(go.transform))
             {
                 return;
             }
