@@ -78,11 +78,10 @@ public class ExcavatorController : MonoBehaviour {
     {
         rb = GetComponent<Rigidbody>();
 
-        // Start angles in degrees, read as ApllyRotationTransform reads the current angle, so
-        // the degree limits below are taken from the authored pose.
-        initialHoleArmAngle = holeArm.localEulerAngles.z > 180 ? holeArm.localEulerAngles.z - 360 : holeArm.localEulerAngles.z;
-        initialSmallArmAngle = smallArm.localEulerAngles.z > 180 ? smallArm.localEulerAngles.z - 360 : smallArm.localEulerAngles.z;
-        initialScoopAngle = scoop.localEulerAngles.z > 180 ? scoop.localEulerAngles.z - 360 : scoop.localEulerAngles.z;
+        // Start angles in degrees, so the degree limits below are taken from the authored pose.
+        initialHoleArmAngle = LocalAngle(holeArm);
+        initialSmallArmAngle = LocalAngle(smallArm);
+        initialScoopAngle = LocalAngle(scoop);
 
         currentHydraulicStatus = false;
         var carControl = GetComponent<Car>();
@@ -139,11 +138,16 @@ public class ExcavatorController : MonoBehaviour {
         }
     }
 
-    private void ApllyRotationTransform(float axis, Transform rotator, float minAngle, float maxAngle, float speed)
+    private static float LocalAngle(Transform rotator)
     {
         // Euler z is 0..360; values above 180 become negative so limits like -30 compare
         // correctly. Example: 350 becomes -10.
-        float localAngle = rotator.transform.localEulerAngles.z > 180 ? rotator.transform.localEulerAngles.z - 360 : rotator.transform.localEulerAngles.z;
+        return rotator.localEulerAngles.z > 180 ? rotator.localEulerAngles.z - 360 : rotator.localEulerAngles.z;
+    }
+
+    private void ApllyRotationTransform(float axis, Transform rotator, float minAngle, float maxAngle, float speed)
+    {
+        float localAngle = LocalAngle(rotator);
 
         // 0.6 threshold means small stick deflections do nothing. The limit is checked before the
         // step, so the angle can pass it by one step.

@@ -45,8 +45,7 @@ public class GameFlowTests : ExampleTest
     public void ContractChoice_StartsTheChosenMission_AndRefusesALockedOne()
     {
         StartMenu();
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
+        var log = CaptureLog();
         var contract = Scenes.ContractsConfig.contracts[0];
         contract.prefab = Scenes.BuildContract(0, 1000, 2);
         contract.missionsConfig.missions.Add(new MissionConfig());

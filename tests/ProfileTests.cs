@@ -60,6 +60,14 @@ public abstract class ExampleTest : SceneTest
         Host.Frame(Dt);
     }
 
+    // The game's log from now on: the story events show only there.
+    protected static StringWriter CaptureLog()
+    {
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        return log;
+    }
+
     // A touch on a button lands during a frame, as on a device.
     protected static void Click(System.Action action)
     {
@@ -241,8 +249,7 @@ public class ProfileTests : ExampleTest
     public void Shop_ShowsTheConfigCars_AndSellsAnUnlockedOneOnce()
     {
         StartMenu();
-        var log = new StringWriter();
-        System.Console.SetOut(log);
+        var log = CaptureLog();
         var locked = OpenShop()[3];
         Assert.Contains("Raise story event: ShopOpened", log.ToString());
         Assert.True(Host.Get<Image>(locked, "lockImage").gameObject.activeSelf);
