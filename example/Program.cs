@@ -54,10 +54,10 @@ public static class Program
             Say("  " + item.GetComponentInChildren<Text>().text + ": " + (item.GetComponentInChildren<Image>(true).gameObject.activeSelf ? "finished" : item.interactable ? "open" : "locked"));
         }
         Say("chooses contract " + Scenes.ContractId);
-        Scenes.Contracts.OnContractClick(0);
+        Host.Press(Scenes.Contracts.GetComponentsInChildren<Button>()[0]);
         Say("  missions offered: " + string.Join(", ", Scenes.MissionsPopup.GetComponentsInChildren<Button>().Where(b => b.interactable).Select(b => b.GetComponentInChildren<Text>().text)));
         Say("chooses mission 1");
-        Scenes.Contracts.OnMissionClick(0);
+        Host.Press(Scenes.MissionsPopup.GetComponentsInChildren<Button>()[0]);
         Host.Run(0.3f, Dt);
         while (Scenes.Briefing.gameObject.activeSelf)
         {

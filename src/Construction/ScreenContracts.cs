@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace Construction
@@ -44,7 +45,8 @@ namespace Construction
             foreach (var contract in contractsConfig.contracts)
             {
                 var data = Singleton<PlayerProfile>.Instance.GetContractData(contract.id);
-                var item = AddItem(contractPrefab, contractsList, contract.contractName);
+                var index = System.Array.IndexOf(contractsConfig.contracts, contract);
+                var item = AddItem(contractPrefab, contractsList, contract.contractName, () => OnContractClick(index));
                 item.interactable = !IsLocked(data);
                 item.GetComponentInChildren<Image>(true).gameObject.SetActive(data != null && data.finished);
             }
@@ -67,7 +69,8 @@ namespace Construction
             Clear(missionsPopup.transform);
             for (var i = 0; i < contract.missionsConfig.missions.Count; i++)
             {
-                AddItem(missionPrefab, missionsPopup.transform, (i + 1).ToString()).interactable = !IsLocked(contract, i);
+                var mission = i;
+                AddItem(missionPrefab, missionsPopup.transform, (i + 1).ToString(), () => OnMissionClick(mission)).interactable = !IsLocked(contract, i);
             }
             missionsPopup.SetActive(true);
 
@@ -103,11 +106,12 @@ namespace Construction
             return Singleton<GameManager>.Instance.IsLockLevels && mission > Singleton<PlayerProfile>.Instance.GetContractData(contract.id).maxUnlockedMission;
         }
 
-        private static Button AddItem(Button prefab, Transform list, string caption)
+        private static Button AddItem(Button prefab, Transform list, string caption, UnityAction click)
         {
             var item = Instantiate(prefab);
             item.transform.SetParent(list, false);
             item.GetComponentInChildren<Text>(true).text = caption;
+            item.onClick.AddListener(click);
             return item;
         }
 

@@ -122,6 +122,16 @@ namespace UnityEngine
             Input.touches = touches == null ? new Touch[0] : (Touch[])touches.Clone();
         }
 
+        // The event system: the player presses a button; only an active, enabled and interactable one
+        // invokes its onClick.
+        public static void Press(UI.Button button)
+        {
+            if (button.gameObject.IsLive && button.enabled && button.interactable)
+            {
+                button.onClick.Invoke();
+            }
+        }
+
         // The inspector: wires a persistent listener, as a scene's or prefab's maker does: the target's
         // public method of that name, called with the bool argument.
         public static void AddPersistentListener(Events.UnityEvent unityEvent, Object target, string methodName, bool argument)

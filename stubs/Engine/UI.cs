@@ -82,6 +82,14 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        [SerializeField]
+        private Events.UnityEvent m_OnClick = new Events.UnityEvent();
+
+        // Invoked by the event system (Host.Press) when the player presses the button.
+        public Events.UnityEvent onClick
+        {
+            get { return m_OnClick; }
+        }
     }
 }
 
