@@ -42,10 +42,11 @@ namespace Construction
         protected override void OnShow()
         {
             Clear(contractsList);
-            foreach (var contract in contractsConfig.contracts)
+            for (var i = 0; i < contractsConfig.contracts.Length; i++)
             {
+                var contract = contractsConfig.contracts[i];
                 var data = Singleton<PlayerProfile>.Instance.GetContractData(contract.id);
-                var index = System.Array.IndexOf(contractsConfig.contracts, contract);
+                var index = i;
                 var item = AddItem(contractPrefab, contractsList, contract.contractName, () => OnContractClick(index));
                 item.interactable = !IsLocked(data);
                 item.GetComponentInChildren<Image>(true).gameObject.SetActive(data != null && data.finished);
