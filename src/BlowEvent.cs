@@ -6,6 +6,7 @@ using UnityEngine;
 public class BlowEvent : MonoBehaviour
 {
 	public ParticleSystem blowingEffects;
+	private ParticleSystem spawnedEffects;
 
 	private void OnEnable()
 	{
@@ -15,19 +16,19 @@ public class BlowEvent : MonoBehaviour
 
 	public void DisableEffects()
 	{
-		if (this.blowingEffects != null)
+		if (this.spawnedEffects != null)
 		{
-			this.blowingEffects.Stop(true);
-			UnityEngine.Object.DestroyObject(this.blowingEffects);
+			this.spawnedEffects.Stop(true);
+			UnityEngine.Object.DestroyObject(this.spawnedEffects.gameObject);
 		}
 	}
 
 	private IEnumerator Blowing()
 	{
 		yield return new WaitForSeconds(0.5f);
-		// The field is overwritten with the clone, so later spawns copy the previous clone and
+		// The clone is kept apart from the template, so every spawn copies the template;
 		// DisableEffects acts only on the latest.
-		this.blowingEffects = UnityEngine.Object.Instantiate<ParticleSystem>(this.blowingEffects, base.transform.position, Quaternion.identity);
+		this.spawnedEffects = UnityEngine.Object.Instantiate<ParticleSystem>(this.blowingEffects, base.transform.position, Quaternion.identity);
 		yield break;
 	}
 }

@@ -131,9 +131,16 @@ public class CameraEffectsTests : SceneTest
         AssertNear(new Vector3(1f, 2f, 3f), effect.transform.position);
 
         effect.Play();
+        var spawned = effect.gameObject;
         blow.DisableEffects();
         Assert.False(effect.isPlaying);
-        Assert.True(effect == null);
+        Assert.True(effect == null && spawned == null);
+
+        // Enabled again, it spawns a new copy of its effect.
+        blow.gameObject.SetActive(false);
+        blow.gameObject.SetActive(true);
+        Host.Run(0.52f);
+        Assert.Single(Object.FindObjectsOfType<ParticleSystem>());
     }
 
     [Fact]

@@ -93,6 +93,7 @@ public class CarTests : CarScene
         Hold("Tower", 0.01f, 1);
         Hold("Tower", 1, 1);
         Assert.Equal(20, T("towerModel").localEulerAngles.y, 2);
+        Assert.Equal(1, control.GetComponent<AudioSource>().playCount);
 
         Slide("Trolley", 1, 12);
         Slide("TowerHook", 0, 11);

@@ -164,6 +164,14 @@ public class CargoTests : CarScene
         Assert.All(rocks, rock => Assert.False(rock.gameObject.activeSelf));
         Assert.True(creator.hillContent.IsFilled);
         Assert.False(zone.activeSelf);
+
+        // A load consumed past empty takes its first part again.
+        for (var i = 0; i < 3; i++)
+        {
+            creator.hillContent.Consume();
+        }
+        creator.hillContent.Receive();
+        Assert.Equal(1, creator.hillContent.Count);
     }
 
     [Theory]

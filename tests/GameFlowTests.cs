@@ -39,6 +39,11 @@ public class GameFlowTests : ExampleTest
         Assert.False(Scenes.Briefing.gameObject.activeSelf);
         Assert.True(Scenes.Missions.CurrentMission.gameObject.activeSelf);
         Assert.Equal(CarType.Excavator, Singleton<CarController>.Instance.CurrentCarType);
+        var contract = Scenes.Missions.CurrentContract.gameObject;
+        contract.SetActive(false);
+        Assert.True(Scenes.Billboard.activeSelf);
+        contract.SetActive(true);
+        Assert.False(Scenes.Billboard.activeSelf);
     }
 
     [Fact]
@@ -248,7 +253,7 @@ public class GameFlowTests : ExampleTest
         car.rotation = Quaternion.Euler(0, 30, 0);
         Singleton<GUIController>.Instance.showScreen(Scenes.Map);
         AssertAt(Scenes.CarMarker, 128, 76.8f);
-        Assert.Equal(30, Scenes.CarMarker.rectTransform.rotation.eulerAngles.z, 3);
+        Assert.Equal(330, Scenes.CarMarker.rectTransform.rotation.eulerAngles.z, 3);
         Assert.True(Scenes.TargetMarker.gameObject.activeSelf);
         AssertAt(Scenes.TargetMarker, 128, 179.2f);
         Scenes.Map.OnResumeClick();

@@ -91,17 +91,23 @@ public class MachineTests : MachineScene
         Host.Run(1f);
         Cars.SwitchDrivingMode();
         Assert.Equal(blocked ? DrivingMode.DriveMode : DrivingMode.WorkMode, Cars.GetDriveMode);
+        // The parts moved on every frame: the hydraulic clip was started once and played through.
+        Assert.Equal(1, car.GetComponentInChildren<AudioSource>().playCount);
     }
 
-    [Fact]
-    public void DrillCarTracksTurnBackWhenCreepingBackWithTheStickBack()
+    [Theory]
+    [InlineData(CarType.DrillCar, -0.02f)]
+    [InlineData(CarType.DrillCar, -5f)]
+    [InlineData(CarType.PileDriver, -5f)]
+    public void RigTracksTurnBackWhenDrivingBackWithTheStickBack(CarType type, float speed)
     {
-        Rig(CarType.DrillCar);
-        var car = Spawn(CarType.DrillCar, DrivingMode.DriveMode);
-        Host.SetAxis("DrillCarMovingVertical", -1f);
-        car.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, -0.02f);
+        Rig(type);
+        var car = Spawn(type, DrivingMode.DriveMode);
+        Host.SetAxis(type == CarType.DrillCar ? "DrillCarMovingVertical" : "PileDriverMovingVertical", -1f);
+        car.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, speed);
         Host.Frame(0.02f);
-        Assert.Equal(0.0004f, Host.Get<Material>(car.GetComponent<DrillCarControl>(), "leftTrack").mainTextureOffset.y, 6);
+        Component rig = type == CarType.DrillCar ? car.GetComponent<DrillCarControl>() : car.GetComponent<PileDriverTowerControl>();
+        Assert.Equal(-speed * 0.02f, Host.Get<Material>(rig, "leftTrack").mainTextureOffset.y, 6);
     }
 
     private void Paver()
@@ -346,6 +352,9 @@ public class MachineTests : MachineScene
         Transform pivot = Part("Pivot"), cylinder = Part("Cylinder"), joint = Part("Joint", 0f, 0f, 4f, Part("Arm"));
         Add<RotateCarHydroMech>(cylinder, "jointPointSource", pivot, "jointPointDestination", joint);
         Add<MoveCarHydroMech>(Part("Piston", 0f, 0f, 1f, cylinder), "jointPointSource", pivot, "jointPointDestination", joint);
+        var turned = Part("Turned", 0f, 0f, 1f, cylinder);
+        turned.localRotation = Quaternion.Euler(0f, 90f, 0f);
+        Add<MoveCarHydroMech>(turned, "jointPointSource", pivot, "jointPointDestination", joint);
         var car = Spawn(CarType.LoaderL550);
         var arm = Child(car, "Arm");
         arm.localPosition = new Vector3(0f, 0f, 1f);
@@ -353,6 +362,8 @@ public class MachineTests : MachineScene
         Host.Run(0.1f);
         var forward = Child(car, "Cylinder").forward;
         Assert.Equal(new[] { 0f, 2f / 4.892f, 4.464f / 4.892f, 1.892f }, new[] { forward.x, forward.y, forward.z, Child(car, "Piston").localPosition.z }, new Near());
+        // A rod turned on its cylinder still moves along the joint in the cylinder's space.
+        Assert.True((Child(car, "Turned").localPosition - Child(car, "Piston").localPosition).magnitude < 1e-3f);
     }
 
     [Fact]

@@ -123,6 +123,29 @@ public class TaskTests : TaskScene
         Assert.True(Result);
     }
 
+    [Fact]
+    public void TaskReachWithoutARouteStillCountsTheCarInZone()
+    {
+        Host.Build(() =>
+        {
+            Scene(CarType.Truck);
+            var nav = Nav(0f);
+            Point(nav, 0f, 20f);
+            // One link leads to a point outside the controller, as a point placed elsewhere in the scene.
+            var outside = Part<NavPoint>(null, Z(-20f), 2f);
+            outside.navLinks = new NavPoint[0];
+            nav.GetComponentInChildren<NavPoint>().navLinks = new[] { outside, Point(nav, 0f, -10f) };
+            var task = AddTask<TaskReach>(1);
+            Host.Set(task, "reachZone", Part<ReachZone>(task.transform, Z(20f), 2f));
+        });
+        Host.Frame(0.02f);
+        StartMission();
+        Assert.Null(Cam.GetComponentInChildren<NavigationArrow>());
+        Move(Car, Z(10f), 2f);
+        Host.Run(1f);
+        Assert.True(Result);
+    }
+
     [Theory]
     [InlineData(true, "P0,20")]
     [InlineData(false, "P0,10")]

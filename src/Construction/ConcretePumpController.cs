@@ -22,17 +22,20 @@ namespace Construction
 		private ManipulatorState[] states;
 		private float[] currentRotates;
 		private bool playHydraulicSound;
+		private System.Action<float>[] armListeners = new System.Action<float>[0];
 
 		private void Start()
 		{
 			states = new ManipulatorState[arms.Length];
 			currentRotates = new float[arms.Length];
+			armListeners = new System.Action<float>[arms.Length];
 			for (int i = 0; i < arms.Length; i++)
 			{
 				// The index is copied into a local so each lambda keeps its own arm index rather
 				// than the loop variable.
 				int index = i;
-				GUIController.Instance.AddEventListener(arms[i].eventName, (value) => ChangeState(index, value));
+				armListeners[i] = (value) => ChangeState(index, value);
+				GUIController.Instance.AddEventListener(arms[i].eventName, armListeners[i]);
 				states[i] = ManipulatorState.Zero;
 				currentRotates[i] = 0;
 			}
@@ -43,7 +46,11 @@ namespace Construction
 		private void OnDestroy()
 		{
 			if (GUIController.IsAwake)
+			{
 				GUIController.Instance.RemoveEventListener(concreteFillInputTag, FillConcrete);
+				for (int i = 0; i < armListeners.Length; i++)
+					GUIController.Instance.RemoveEventListener(arms[i].eventName, armListeners[i]);
+			}
 		}
 
 		/// <summary>

@@ -90,8 +90,7 @@ namespace Construction
         }
 
         /// <summary>
-        /// Hides the last active part; the range check keeps an already empty load from indexing
-        /// out of range while the count goes negative.
+        /// Hides the last active part; an already empty load stays at zero.
         /// </summary>
         public void Consume()
         {
@@ -105,9 +104,7 @@ namespace Construction
             }
             else
             {
-                // The count may drop below zero on repeated calls; IsConsumed then stays false
-                // because it tests for exactly zero.
-                currentCountParts--;
+                currentCountParts = Mathf.Max(currentCountParts - 1, 0);
 
                 if (currentCountParts < allContent.Length &&
                     currentCountParts >= 0)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Construction
@@ -24,6 +25,8 @@ namespace Construction
         private string[] disableObjects;
 
         private System.Action onFinishContract;
+
+        private List<GameObject> hiddenObjects = new List<GameObject>();
 
         public Contract()
         {
@@ -65,14 +68,23 @@ namespace Construction
             }
 
             // Named scene objects are hidden while the contract exists and shown again in
-            // OnDisable. Find only locates active objects.
+            // OnDisable. Find only locates active objects, so the hidden ones are kept.
             foreach (string objKey in disableObjects)
             {
                 GameObject obj = GameObject.Find(objKey);
                 if (obj != null)
                 {
                     obj.SetActive(false);
+                    hiddenObjects.Add(obj);
                 }
+            }
+        }
+
+        private void OnEnable()
+        {
+            foreach (GameObject obj in hiddenObjects)
+            {
+                obj.SetActive(false);
             }
         }
 
@@ -212,13 +224,13 @@ namespace Construction
         }
 
         /// <summary>
-        /// Restores the objects hidden in Start when the contract is disabled or destroyed.
+        /// Restores the objects hidden in Start when the contract is disabled or destroyed; OnEnable
+        /// hides them again.
         /// </summary>
         private void OnDisable()
         {
-            foreach(string objKey in disableObjects)
+            foreach(GameObject obj in hiddenObjects)
             {
-                GameObject obj = GameObject.Find(objKey);
                 if (obj != null)
                 {
                     obj.SetActive(true);

@@ -175,14 +175,16 @@ namespace Construction {
         }
 
         /// <summary>
-        /// Play restarts the clip on each call, so held input replays it from the start every
-        /// frame.
+        /// Held input keeps the clip going without restarting it, and a still frame stops it.
         /// </summary>
         private void HydraulicSound(bool enable)
         {
             if (enable)
             {
-                hydraulicSound.Play();
+                if (!hydraulicSound.isPlaying)
+                {
+                    hydraulicSound.Play();
+                }
             }
             else
             {

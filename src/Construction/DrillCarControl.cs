@@ -177,15 +177,16 @@ namespace Construction {
         {
             float verticalAxis = CrossPlatformInputManager.GetAxis("DrillCarMovingVertical");
             float horizontalAxis = CrossPlatformInputManager.GetAxis("DrillCarMovingHorizontal");
+            float speed = Vector3.Dot(GetComponent<Rigidbody>().velocity, gameObject.transform.forward);
 
-            // The velocity test is the same in both branches, so any motion above 0.03 takes the
-            // first branch and the second only runs for negative input when nearly stopped.
-            if (verticalAxis > 0 || GetComponent<Rigidbody>().velocity.magnitude > 0.03f)
+            // Forward motion above 0.03 takes the first branch and backward motion the second;
+            // when nearly stopped the input picks the branch.
+            if (verticalAxis > 0 || speed > 0.03f)
             {
                 leftTrack.mainTextureOffset += new Vector2(0, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
                 rightTrack.mainTextureOffset += new Vector2(0, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
             }
-            else if (verticalAxis < 0 || GetComponent<Rigidbody>().velocity.magnitude > 0.03f)
+            else if (verticalAxis < 0 || speed < -0.03f)
             {
                 leftTrack.mainTextureOffset -= new Vector2(0, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
                 rightTrack.mainTextureOffset -= new Vector2(0, -GetComponent<Rigidbody>().velocity.magnitude * Time.deltaTime);
@@ -235,7 +236,10 @@ namespace Construction {
         {
             if (enable)
             {
-                hydraulicSound.Play();
+                if (!hydraulicSound.isPlaying)
+                {
+                    hydraulicSound.Play();
+                }
             }
             else
             {

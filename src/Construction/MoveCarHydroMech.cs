@@ -30,9 +30,9 @@ namespace Construction
 			var distance = scaledDirect.magnitude;
 			scaledDirect.Normalize();
 
-			// Shifts along the joint direction by the change in distance. Joints 2 apart at start
-			// and 2.5 now give a 0.5 shift from the start position.
-			transform.localPosition = startPosition + scaledDirect * (distance - startDistance);
+			// Shifts along the joint direction, turned into the parent's space, by the change in
+			// distance. Joints 2 apart at start and 2.5 now give a 0.5 shift from the start position.
+			transform.localPosition = startPosition + transform.localRotation * scaledDirect * (distance - startDistance);
 		}
 
 	}

@@ -87,6 +87,7 @@ namespace Construction
 			if (currentPath == null)
 			{
 				Debug.LogError("Navigation tracking not avaliable! Read debug logs for more info.");
+				EndTracking();
 				return;
 			}
 			
@@ -114,8 +115,11 @@ namespace Construction
 				GameObject.DestroyObject(arrow);
 			}
 
-			// Assumes the current path list exists; a failed StartTracking leaves it null.
-			currentPath.Clear();
+			// A failed StartTracking leaves the current path null.
+			if (currentPath != null)
+			{
+				currentPath.Clear();
+			}
 			
 			foreach (var point in navPoints)
 			{

@@ -60,7 +60,7 @@ namespace Construction
 				for (int j = 0; j < linksArraySize; j++)
 				{
 					var findPoint = points[i].navLinks[j];
-					// Links to points outside the array leave a null slot in links.
+					// Links to points outside the array leave a null slot, dropped before the sort.
 					var index = Array.FindIndex(points, (point) => point == findPoint);
 					if (index != -1)
 					{
@@ -76,6 +76,7 @@ namespace Construction
 						Debug.LogWarning("Linked node not found in navigation points! Check links for node " + points[i].name);
 					}
 				}
+				links = links.Where(link => link != null).ToArray();
 				// Links are ordered shortest first; the order does not change the search result.
 				Array.Sort<GraphLink>(links, (link, graphLink) =>
 				{

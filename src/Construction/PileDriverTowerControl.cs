@@ -224,12 +224,13 @@ namespace Construction
 
             var value = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingVertical");
             var angle = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingHorizontal");
+            var speed = Vector3.Dot(GetComponent<Rigidbody>().velocity, gameObject.transform.forward);
             
-            if(value > 0 || GetComponent<Rigidbody>().velocity.magnitude > 0.03f){
+            if(value > 0 || speed > 0.03f){
                 leftTrack.mainTextureOffset += new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
                 rightTrack.mainTextureOffset += new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
             }
-            else if(value < 0 || GetComponent<Rigidbody>().velocity.magnitude > 0.03f){
+            else if(value < 0 || speed < -0.03f){
                 leftTrack.mainTextureOffset -= new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
                 rightTrack.mainTextureOffset -= new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
             }
@@ -287,7 +288,10 @@ namespace Construction
         private void HydraulicSound(bool enable) {
             if (enable)
             {
-                hydraulicSound.Play();
+                if (!hydraulicSound.isPlaying)
+                {
+                    hydraulicSound.Play();
+                }
             }
             else
             {

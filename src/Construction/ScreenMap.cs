@@ -31,9 +31,9 @@ namespace Construction
             userMarker.rectTransform.anchoredPosition = ConvertPosToMap(carPosOnPanel);
             float carRotY = car.transform.eulerAngles.y;
 
-            // Uses the car's world yaw as a rotation about the UI z axis, so the marker turns with
-            // the car's heading.
-            userMarker.rectTransform.rotation = UnityEngine.Quaternion.AngleAxis(carRotY, Vector3.forward);
+            // Yaw turns clockwise seen from above, a positive UI z rotation counter-clockwise, so the
+            // negated yaw makes the marker turn with the car's heading.
+            userMarker.rectTransform.rotation = UnityEngine.Quaternion.AngleAxis(-carRotY, Vector3.forward);
 
             Transform target = Singleton<MissionController>.Instance.CurrentTarget;
             // With no target the marker is hidden rather than left at an old position.

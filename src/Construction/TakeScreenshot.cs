@@ -14,6 +14,10 @@ namespace Construction
         /// </summary>
         private const string TEXTURE_PATH = "Assets/Textures/Map1.png";
 
+        /// <summary>
+        /// Ticked in the inspector to take one shot; LateUpdate clears it again.
+        /// </summary>
+        [SerializeField]
         private bool takeHiResShot;
         private Camera camera;
 

@@ -63,13 +63,13 @@ namespace Construction
 
                 if (needTimeToWeld <= 0)
                 {
+                    // Deactivating this object stops its coroutines, yet the loop still runs to
+                    // the end of the listener list first.
+                    gameObject.SetActive(false);
+                    WaldingMachineControl.instance.WeldingEffect(false);
+                    WaldingMachineControl.instance.WeldingSound(false);
                     foreach (IWeldingZone listener in listeners)
                     {
-                        // Deactivating this object stops its coroutines, yet the loop still runs
-                        // to the end of the listener list first.
-                        gameObject.SetActive(false);
-                        WaldingMachineControl.instance.WeldingEffect(false);
-                        WaldingMachineControl.instance.WeldingSound(false);
                         listener.OnWeldingZone();
                     }
                 }

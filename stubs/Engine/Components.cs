@@ -24,15 +24,23 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         private bool m_Playing;
+        private int m_PlayCount;
 
         public bool isPlaying
         {
             get { return m_Playing; }
         }
 
+        // Host side: how many times Play started the clip from the beginning.
+        public int playCount
+        {
+            get { return m_PlayCount; }
+        }
+
         public void Play()
         {
             m_Playing = true;
+            m_PlayCount++;
         }
 
         public void Stop()
