@@ -106,8 +106,7 @@ namespace Construction
             {
                 currentCountParts = Mathf.Max(currentCountParts - 1, 0);
 
-                if (currentCountParts < allContent.Length &&
-                    currentCountParts >= 0)
+                if (currentCountParts < allContent.Length)
                     allContent[currentCountParts].gameObject.SetActive(false);
             }
         }

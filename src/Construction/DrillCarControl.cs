@@ -123,7 +123,7 @@ namespace Construction {
             float speed = Vector3.Dot(GetComponent<Rigidbody>().velocity, gameObject.transform.forward);
             if (Mathf.Abs(speed) > 0.01f)
             {
-                ApllyTrackOffset();
+                ApllyTrackOffset(speed);
             }
 
             float towerAxis = CnInputManager.GetAxis(CraneTowerRotateAxis);
@@ -173,11 +173,10 @@ namespace Construction {
             UpdateCable();
         }
 
-        private void ApllyTrackOffset()
+        private void ApllyTrackOffset(float speed)
         {
             float verticalAxis = CrossPlatformInputManager.GetAxis("DrillCarMovingVertical");
             float horizontalAxis = CrossPlatformInputManager.GetAxis("DrillCarMovingHorizontal");
-            float speed = Vector3.Dot(GetComponent<Rigidbody>().velocity, gameObject.transform.forward);
 
             // Forward motion above 0.03 takes the first branch and backward motion the second;
             // when nearly stopped the input picks the branch.

@@ -150,7 +150,7 @@ namespace Construction
             // Tracks scroll only while the speed along the vehicle's forward exceeds 0.01.
             if (Mathf.Abs(speed) > 0.01f)
             {
-                ApllyTrackOffset();
+                ApllyTrackOffset(speed);
             }
 
             //Handle rotating
@@ -220,11 +220,10 @@ namespace Construction
             UpdateCable();
         }
 
-        private void ApllyTrackOffset(){
+        private void ApllyTrackOffset(float speed){
 
             var value = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingVertical");
             var angle = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingHorizontal");
-            var speed = Vector3.Dot(GetComponent<Rigidbody>().velocity, gameObject.transform.forward);
             
             if(value > 0 || speed > 0.03f){
                 leftTrack.mainTextureOffset += new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
