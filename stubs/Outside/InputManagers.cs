@@ -26,5 +26,3 @@ namespace UnityStandardAssets.CrossPlatformInput
 
 // Named only by unused using lines of the game's files; a namespace is seen only through a type in it.
 namespace TNRD { internal class Marker { } }
-namespace FyberLitJson { internal class Marker { } }
-namespace Vehicles.Car { internal class Marker { } }
