@@ -107,12 +107,12 @@ namespace Construction
 			// 2 × 0.02 = 5.03.
 			if ((factor > 0.0001f && currentAngle < maxAngle) || (factor < -0.0001f && currentAngle > minAngle))
 			{
-				float num = factor * Time.deltaTime;
-				currentAngle += num;
-				Quaternion b = Quaternion.AngleAxis(num, Vector3.right);
+				float angle = factor * Time.deltaTime;
+				currentAngle += angle;
+				Quaternion rotation = Quaternion.AngleAxis(angle, Vector3.right);
 				// Rotation is applied incrementally, so currentAngle stays correct only while
 				// nothing else rotates the arm.
-				armTransform.localRotation *= b;
+				armTransform.localRotation *= rotation;
 				this.playHydraulicSound = true;
 			}
 		}

@@ -46,15 +46,15 @@ namespace Construction
 				car.transform.position = transform.position;
 				car.transform.rotation = transform.rotation;
 				currentCar = car.GetComponent<Car>();
-				RaycastHit ray;
+				RaycastHit hit;
 
 				// Lowers the car so its floor point rests on the first collider hit below it. For
 				// example, a floor point 0.5 above the ground lowers the car by 0.5. If nothing is
 				// hit, the spawn height is kept.
 				if (currentCar.FloorTransform != null)
-				if (Physics.Raycast(new Ray(currentCar.FloorTransform.transform.position, Vector3.down), out ray))
+				if (Physics.Raycast(new Ray(currentCar.FloorTransform.transform.position, Vector3.down), out hit))
 				{
-					var pos = Vector3.down * ray.distance;
+					var pos = Vector3.down * hit.distance;
 					car.transform.position += pos;
 				}
 				

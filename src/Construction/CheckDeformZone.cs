@@ -37,13 +37,13 @@ namespace Construction
             deformed = true;
         }
 
-        public void AddPlaceListener(IDeformListener listener)
+        public void AddDeformListener(IDeformListener listener)
         {
             if (!listeners.Contains(listener))
                 listeners.Add(listener);
         }
 
-        public void RemovePlaceListener(IDeformListener listener)
+        public void RemoveDeformListener(IDeformListener listener)
         {
             listeners.Remove(listener);
         }
@@ -59,22 +59,22 @@ namespace Construction
             {
                 // Starts true and turns false on any overlap; an empty list or items without
                 // colliders count as already deformed on the first frame.
-                var isIntersect = true;
+                var noItemIntersects = true;
                 foreach (var deformItem in deformItems)
                 {
-                    var coli = deformItem.gameObject.GetComponent<Collider>();
+                    var itemCollider = deformItem.gameObject.GetComponent<Collider>();
 
-                    if (coli != null)
+                    if (itemCollider != null)
                     {
                         // Uses axis-aligned bounds, so the test is coarse for rotated shapes.
-                        if (coli.bounds.Intersects(zoneCollider.bounds))
+                        if (itemCollider.bounds.Intersects(zoneCollider.bounds))
                         {
-                            isIntersect = false;
+                            noItemIntersects = false;
                         }
                     }
                 }
 
-                if (isIntersect)
+                if (noItemIntersects)
                 {
                     deformed = true;
                     OnDeformed();

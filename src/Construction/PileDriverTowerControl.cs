@@ -222,22 +222,22 @@ namespace Construction
 
         private void ApllyTrackOffset(float speed){
 
-            var value = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingVertical");
-            var angle = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingHorizontal");
+            var verticalAxis = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingVertical");
+            var horizontalAxis = UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetAxis("PileDriverMovingHorizontal");
             
-            if(value > 0 || speed > 0.03f){
+            if(verticalAxis > 0 || speed > 0.03f){
                 leftTrack.mainTextureOffset += new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
                 rightTrack.mainTextureOffset += new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
             }
-            else if(value < 0 || speed < -0.03f){
+            else if(verticalAxis < 0 || speed < -0.03f){
                 leftTrack.mainTextureOffset -= new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
                 rightTrack.mainTextureOffset -= new Vector2(0, -1 * (GetComponent<Rigidbody>().velocity.magnitude) * Time.deltaTime);
             }
             
             // Steering scrolls the two tracks in opposite directions. Axis 1 at 0.02 s moves each
             // by 0.06 per frame.
-            leftTrack.mainTextureOffset -= new Vector2(0, angle *3 * Time.deltaTime);
-            rightTrack.mainTextureOffset += new Vector2(0, angle *3 * Time.deltaTime);        
+            leftTrack.mainTextureOffset -= new Vector2(0, horizontalAxis *3 * Time.deltaTime);
+            rightTrack.mainTextureOffset += new Vector2(0, horizontalAxis *3 * Time.deltaTime);        
         }
 
         public void RotateTower(float incrementDegree) {

@@ -262,12 +262,12 @@ namespace Construction
        }
        
        private void ApplyXRotation(Transform binder, float speed, float limitFirst, 
-       float limiSecond)
+       float limitSecond)
        {
             float newXRotation;
             // Only x is changed, and y and z are written as 0, so any other rotation of the binder
             // is dropped.
-            newXRotation = Mathf.Clamp(binder.localRotation.x + speed * Time.deltaTime, limitFirst, limiSecond);
+            newXRotation = Mathf.Clamp(binder.localRotation.x + speed * Time.deltaTime, limitFirst, limitSecond);
             binder.localRotation = new Quaternion(newXRotation, 0, 0, binder.localRotation.w);
        }
 

@@ -15,7 +15,7 @@ namespace Construction
 
         private int id = -1;
         private Sprite itemIcon;
-        private string name;
+        private string title;
         private bool locked;
         private bool purchased;
         private int cost;
@@ -27,7 +27,7 @@ namespace Construction
         /// </summary>
         private void Start()
         {
-            caption.text = LocalizationService.Instance.GetTextByKey(name);
+            caption.text = LocalizationService.Instance.GetTextByKey(title);
             itemImage.sprite = itemIcon;
             
             // Locked takes precedence, so a locked item stays disabled even when it is also
@@ -63,7 +63,7 @@ namespace Construction
         {
             this.id = shopItem.id;
             this.itemIcon = shopItem.icon;
-            this.name = shopItem.title;
+            this.title = shopItem.title;
             this.locked = shopItem.locked;
             this.purchased = shopItem.purchased;
             this.cost = shopItem.cost;

@@ -14,7 +14,7 @@ namespace Construction
         {
             if (deformZone != null)
             {
-                deformZone.AddPlaceListener(this);
+                deformZone.AddDeformListener(this);
             }
         }
 
@@ -22,7 +22,7 @@ namespace Construction
         {
             if (deformZone != null)
             {
-                deformZone.RemovePlaceListener(this);
+                deformZone.RemoveDeformListener(this);
             }
         }
 

@@ -12,14 +12,14 @@ namespace Construction
 
         protected override void OnStart()
         {
-            foreach (var IObjectsToDestroy in objectsToDestroy)
+            foreach (var objectToDestroy in objectsToDestroy)
             {
                 // Assigning replaces any callback that was already set on the object.
-                IObjectsToDestroy.onDestroy = OnDestoyObject;
+                objectToDestroy.onDestroy = OnDestroyObject;
             }
         }
 
-        private void OnDestoyObject()
+        private void OnDestroyObject()
         {
             if (IsLastStep())
             {

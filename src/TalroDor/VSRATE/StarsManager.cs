@@ -21,21 +21,21 @@ namespace TalroDor.VSRATE
 		}
 
 		/// <summary>
-		/// num is a zero-based index below stars.Length; stars 0..num are lit and the rest cleared.
+		/// index is zero-based and below stars.Length; stars 0..index are lit and the rest cleared.
 		/// </summary>
-		public void OnClicked(int num)
+		public void OnClicked(int index)
 		{
-			for (int i = 0; i <= num; i++)
+			for (int i = 0; i <= index; i++)
 			{
 				this.SetColorAlpha(this.stars[i], 1f);
 			}
-			for (int j = num + 1; j < this.stars.Length; j++)
+			for (int j = index + 1; j < this.stars.Length; j++)
 			{
 				this.SetColorAlpha(this.stars[j], 0f);
 			}
 			if (StarsManager.onNewratingEvent != null)
 			{
-				StarsManager.onNewratingEvent(num);
+				StarsManager.onNewratingEvent(index);
 			}
 		}
 

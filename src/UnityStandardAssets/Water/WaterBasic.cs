@@ -10,25 +10,25 @@ namespace UnityStandardAssets.Water
     {
         private void Update()
         {
-            Renderer component = this.GetComponent<Renderer>();
-            if (!component)
+            Renderer renderer = this.GetComponent<Renderer>();
+            if (!renderer)
             {
                 return;
             }
             // Writes to the shared material, so every renderer using it gets the same offset.
-            Material sharedMaterial = component.sharedMaterial;
+            Material sharedMaterial = renderer.sharedMaterial;
             if (!sharedMaterial)
             {
                 return;
             }
-            Vector4 vector = sharedMaterial.GetVector("WaveSpeed");
-            float num = sharedMaterial.GetFloat("_WaveScale");
-            float num2 = Time.time / 20f;
-            Vector4 vector2 = vector * (num2 * num);
+            Vector4 waveSpeed = sharedMaterial.GetVector("WaveSpeed");
+            float waveScale = sharedMaterial.GetFloat("_WaveScale");
+            float time = Time.time / 20f;
+            Vector4 offset = waveSpeed * (time * waveScale);
             // Repeat wraps each component into [0,1), so offsets stay small however large
             // Time.time grows.
-            Vector4 value = new Vector4(Mathf.Repeat(vector2.x, 1f), Mathf.Repeat(vector2.y, 1f), Mathf.Repeat(vector2.z, 1f), Mathf.Repeat(vector2.w, 1f));
-            sharedMaterial.SetVector("_WaveOffset", value);
+            Vector4 wrappedOffset = new Vector4(Mathf.Repeat(offset.x, 1f), Mathf.Repeat(offset.y, 1f), Mathf.Repeat(offset.z, 1f), Mathf.Repeat(offset.w, 1f));
+            sharedMaterial.SetVector("_WaveOffset", wrappedOffset);
         }
     }
 }
