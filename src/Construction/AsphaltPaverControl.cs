@@ -42,7 +42,7 @@ namespace Construction
 
 		private void Start()
 		{
-			Singleton<GUIController>.Instance.AddEventListener(this.armEventTag, new Action<float>(this.ArmChangeState));
+			Singleton<GUIController>.Instance.AddEventListener(this.armEventTag, this.ArmChangeState);
 			this.rccCarControl = base.GetComponent<RCCCarControllerV2>();
 		}
 
@@ -68,21 +68,21 @@ namespace Construction
 			// Zero retracts toward 0°, Down extends toward 5°, Up leaves the arm where it is.
 			if (this.armState == ManipulatorState.Zero)
 			{
-				this.ArmRotate(-2f, this.workArm, 0f, 5f, ref this.currentArmRotate);
+				this.ArmRotate(-SPEED_ARM_ROTATE, this.workArm, ARM_MIN_ANGLE, ARM_MAX_ANGLE, ref this.currentArmRotate);
 			}
 			else if (this.armState == ManipulatorState.Down)
 			{
-				this.ArmRotate(2f, this.workArm, 0f, 5f, ref this.currentArmRotate);
+				this.ArmRotate(SPEED_ARM_ROTATE, this.workArm, ARM_MIN_ANGLE, ARM_MAX_ANGLE, ref this.currentArmRotate);
 			}
 			// Hysteresis: placing starts within 0.1° of 5° and stops only beyond 1.5°, so small
 			// jitter cannot restart a strip.
-			if (!this.isAsphaltPlace && Mathf.Abs(this.currentArmRotate - 5f) < 0.1f)
+			if (!this.isAsphaltPlace && Mathf.Abs(this.currentArmRotate - ARM_MAX_ANGLE) < 0.1f)
 			{
 				this.isAsphaltPlace = true;
 				this.StartAsphaltPlace();
 				Debug.Log("isAsphaltPlace = true");
 			}
-			else if (this.isAsphaltPlace && Mathf.Abs(this.currentArmRotate - 5f) > 1.5f)
+			else if (this.isAsphaltPlace && Mathf.Abs(this.currentArmRotate - ARM_MAX_ANGLE) > 1.5f)
 			{
 				this.isAsphaltPlace = false;
 				this.StopAsphaltPlace();

@@ -174,7 +174,7 @@ namespace Construction
 				if (foundPath != null)
 				{
 					currentPath = foundPath;
-					currentPath.RemoveAt(0);;
+					currentPath.RemoveAt(0);
 				}
 			}
 			else

@@ -26,7 +26,7 @@ namespace Construction
                 else
                 {
                     currentText.gameObject.SetActive(true);
-                    currentText.text = (StepsCount - currentSteps) + " / " + StepsCount; ;
+                    currentText.text = (StepsCount - currentSteps) + " / " + StepsCount;
                 }
             }
         }

@@ -119,7 +119,7 @@ namespace Construction
         private void ActionCounter(int currentSteps, int StepsCount)
         {
             // Needs a ScreenInfo screen in GUIController, otherwise this throws.
-            var screenInfo=(Singleton<GUIController>.Instance.FindScreen<ScreenInfo>()as ScreenInfo);
+            var screenInfo = Singleton<GUIController>.Instance.FindScreenWithCast<ScreenInfo>();
             screenInfo.UpdateText(StepsCount, currentSteps, isNeedStepsText);
         }
 

@@ -12,8 +12,6 @@ namespace Construction
 
         protected override void OnStart()
         {
-            var currentCarr = Singleton<CarController>.Instance.CurrentCar;
-
             foreach (var zone in zones)
             {
                 if (zone != null)

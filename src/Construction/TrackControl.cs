@@ -32,7 +32,7 @@ namespace Construction
             float axisValue = CnInputManager.GetAxis(scoopAxisName);
             
             if(axisValue < -JOYSTICK_EPSILON){
-                RotateMainArm( - 20 * Time.deltaTime);
+                RotateMainArm( - BODY_SPEED * Time.deltaTime);
             }
             else if(axisValue > JOYSTICK_EPSILON){
                 RotateMainArm( BODY_SPEED * Time.deltaTime);
