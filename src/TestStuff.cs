@@ -5,10 +5,6 @@ using UnityEngine;
 /// </summary>
 public class TestStuff : MonoBehaviour
 {
-    public TestStuff()
-    {
-    }
-
     /// <summary>
     /// Disables its own object in release builds.
     /// </summary>

@@ -28,10 +28,6 @@ namespace Construction
 
         private List<GameObject> hiddenObjects = new List<GameObject>();
 
-        public Contract()
-        {
-        }
-
         public int Id { get { return id; } }
 
         public int CurrentMissionIndex { get { return currentMissionIndex; } }

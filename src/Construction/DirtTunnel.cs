@@ -10,10 +10,6 @@ namespace Construction
         private PartOfTunnel[] parts;
         private ITunnelListener listener;
 
-        public DirtTunnel()
-        {
-        }
-
         public void SetTunelListener(ITunnelListener listener)
         {
             this.listener = listener;

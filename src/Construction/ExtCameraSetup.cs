@@ -13,10 +13,6 @@ namespace Construction
         [SerializeField]
         private bool restoreSkyBox;
 
-        public ExtCameraSetup()
-        {
-        }
-
         public void FinishTask()
         {
             // The skybox is restored only when both flags are set.

@@ -10,10 +10,6 @@ namespace Construction
         [SerializeField]
         private bool emptyAllContent = true;
 
-        public ExtContainerSetup()
-        {
-        }
-
         public void FinishTask()
         {
         }

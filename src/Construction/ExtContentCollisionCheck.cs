@@ -9,10 +9,6 @@ namespace Construction
     {
         [SerializeField] private ContentCrossChecker[] checkers;
 
-        public ExtContentCollisionCheck()
-        {
-        }
-
         /// <summary>
         /// Listeners are cleared so collisions after the task do not fail the mission.
         /// </summary>

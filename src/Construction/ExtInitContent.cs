@@ -10,10 +10,6 @@ namespace Construction
         [SerializeField]
         private ContentStorages[] contentStorages;
 
-        public ExtInitContent()
-        {
-        }
-
         public void FinishTask()
         {
             foreach(ContentStorages storage in contentStorages)

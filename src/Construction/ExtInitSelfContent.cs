@@ -13,10 +13,6 @@ namespace Construction
         [SerializeField]
         private int count;
 
-        public ExtInitSelfContent()
-        {
-        }
-
         public void FinishTask()
         {
         }

@@ -9,10 +9,6 @@ namespace Construction
     {
         private ContentLoseChecker checker;
 
-        public ExtLoseCargoChecker()
-        {
-        }
-
         public void FinishTask()
         {
             // Uses the checker found at start, so it is still removed after the car changes.

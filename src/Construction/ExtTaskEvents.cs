@@ -15,10 +15,6 @@ namespace Construction
         [SerializeField]
         private UnityEvent finishEvents;
 
-        public ExtTaskEvents()
-        {
-        }
-
         public void FinishTask()
         {
             finishEvents.Invoke();

@@ -10,10 +10,6 @@ namespace Construction
         public Text contructText;
         public Text missionText;
 
-        public InfoDebug()
-        {
-        }
-
         void OnEnable()
         {
             // Subscribed while enabled and removed in OnDisable, so a disabled overlay gets no

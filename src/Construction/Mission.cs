@@ -36,10 +36,6 @@ namespace Construction
 
         private int missionNumber = -1;
 
-        public Mission()
-        {
-        }
-
         public Task CurrentTask
         {
             get

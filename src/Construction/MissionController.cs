@@ -16,10 +16,6 @@ namespace Construction
 
         public System.Action OnStarted;
 
-        public MissionController()
-        {
-        }
-
         public Contract CurrentContract
         {
             get

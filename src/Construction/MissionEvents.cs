@@ -15,10 +15,6 @@ namespace Construction
         [SerializeField]
         private UnityEvent finishEvents;
 
-        public MissionEvents()
-        {
-        }
-
         public void FinishMission()
         {
             finishEvents.Invoke();

@@ -12,10 +12,6 @@ namespace Construction
 
         private System.Action onActivateCallback;
 
-        public PartOfTunnel()
-        {
-        }
-
         public void SetActivateCallback(System.Action callback)
         {
             onActivateCallback = callback;   

@@ -12,10 +12,6 @@ namespace Construction
         [SerializeField]
         private System.Action onClick;
 
-        public ScreenContractCompleted()
-        {
-        }
-
         public void SetClickAction(System.Action onClick) { this.onClick = onClick; }
 
         public void OnMenuClick()

@@ -7,10 +7,6 @@ namespace Construction
     {
         public Text currentText;
 
-        public ScreenInfo()
-        {
-        }
-
         /// <summary>
         /// Shows the remaining count, e.g. StepsCount 5 and currentSteps 2 give "3 / 5"; an
         /// inactive state hides the label.

@@ -11,8 +11,5 @@ namespace Construction
     /// </summary>
     public class ScreenLoading : Screen
     {
-        public ScreenLoading()
-        {
-        }
     }
 }

@@ -12,10 +12,6 @@ namespace Construction
         [SerializeField]
         private AudioSource failSound;
 
-        public ScreenLose()
-        {
-        }
-
         public void OnEnable()
         {
             if (failSound != null)

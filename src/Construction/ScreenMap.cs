@@ -17,10 +17,6 @@ namespace Construction
         [SerializeField]
         private RawImage mapImage;
 
-        public ScreenMap()
-        {
-        }
-
         /// <summary>
         /// Places the car marker and the target marker on the map each time the screen is shown.
         /// </summary>

@@ -23,10 +23,6 @@ namespace Construction
 
         private string[] missionDescription;
 
-        public ScreenMissionText()
-        {
-        }
-
         /// <summary>
         /// Advances one slide. Past the last slide it hides every screen and then runs the
         /// callback, so the callback must not rely on this screen being visible.

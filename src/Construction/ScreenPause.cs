@@ -21,10 +21,6 @@ namespace Construction
         [SerializeField]
         private Button debugButtonLast;
 
-        public ScreenPause()
-        {
-        }
-
         /// <summary>
         /// Refreshed on every enable because the current mission can change between pauses.
         /// </summary>

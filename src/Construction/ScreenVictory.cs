@@ -12,10 +12,6 @@ namespace Construction
         [SerializeField]
         private GameObject buttonNext;
 
-        public ScreenVictory()
-        {
-        }
-
         protected override void OnShow()
         {
         }

@@ -27,10 +27,6 @@ namespace Construction
         [SerializeField]
         private int textureHeight = 899;
 
-        public TakeScreenshot()
-        {
-        }
-
         private void Awake()
         {
             camera = GetComponent<Camera>();

@@ -10,10 +10,6 @@ namespace Construction
         [SerializeField]
         private DirtTunnel tunnel;
 
-        public TaskBoring()
-        {
-        }
-
         protected override void OnStart()
         {
             if (tunnel != null)
