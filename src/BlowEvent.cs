@@ -11,7 +11,7 @@ public class BlowEvent : MonoBehaviour
 	private void OnEnable()
 	{
 		// Each enable starts another delayed spawn.
-		base.StartCoroutine(this.Blowing());
+		StartCoroutine(this.Blowing());
 	}
 
 	public void DisableEffects()
@@ -28,7 +28,7 @@ public class BlowEvent : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		// The clone is kept apart from the template, so every spawn copies the template;
 		// DisableEffects acts only on the latest.
-		this.spawnedEffects = UnityEngine.Object.Instantiate<ParticleSystem>(this.blowingEffects, base.transform.position, Quaternion.identity);
+		this.spawnedEffects = UnityEngine.Object.Instantiate<ParticleSystem>(this.blowingEffects, transform.position, Quaternion.identity);
 		yield break;
 	}
 }

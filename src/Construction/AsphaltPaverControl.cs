@@ -43,7 +43,7 @@ namespace Construction
 		private void Start()
 		{
 			Singleton<GUIController>.Instance.AddEventListener(this.armEventTag, this.ArmChangeState);
-			this.rccCarControl = base.GetComponent<RCCCarControllerV2>();
+			this.rccCarControl = GetComponent<RCCCarControllerV2>();
 		}
 
 		private void ArmChangeState(float value)
@@ -93,7 +93,7 @@ namespace Construction
 				Vector3 localScale = this.currentAsphalt.transform.localScale;
 				// Strip length follows distance driven from the start point: 30 units gives z
 				// scale 3.
-				localScale.z = Vector3.Distance(base.transform.position, this.startAsphaltPos) / 10f;
+				localScale.z = Vector3.Distance(transform.position, this.startAsphaltPos) / 10f;
 				this.currentAsphalt.transform.localScale = localScale;
 			}
 			// Must run after ArmRotate, which sets the flag; the flag is reset here, so the sound
@@ -139,9 +139,9 @@ namespace Construction
 			this.currentAsphalt = UnityEngine.Object.Instantiate<GameObject>(this.asphaltPrefab);
 			// Parent first to take the paver's pose, then detach keeping world pose so the strip
 			// stays put as the vehicle drives on.
-			this.currentAsphalt.transform.SetParent(base.gameObject.transform, false);
+			this.currentAsphalt.transform.SetParent(gameObject.transform, false);
 			this.currentAsphalt.transform.SetParent(null, true);
-			this.startAsphaltPos = base.transform.position;
+			this.startAsphaltPos = transform.position;
 			if (this.asphaltPlacer != null)
 			{
 				this.asphaltPlacer.IsPlacing = true;

@@ -81,7 +81,7 @@ namespace Construction
 
         [SerializeField]
         private bool canCatch = true;
-        public bool СanCatch
+        public bool CanCatch
         {
             get
             {

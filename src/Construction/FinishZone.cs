@@ -31,13 +31,13 @@ namespace Construction
         private void OnTriggerEnter(Collider collider)
         {
             var coliderGO = collider.gameObject;
-            var teleportObject = coliderGO.GetComponent<MovingObject>();
+            var movingObject = coliderGO.GetComponent<MovingObject>();
 
             // Only one reach is counted while the same object stays inside; a disabled
             // MovingObject does not count.
-            if (teleportObject != null && onReach != null && reachedObject == null)
+            if (movingObject != null && onReach != null && reachedObject == null)
             {
-                if (teleportObject.enabled)
+                if (movingObject.enabled)
                 {
                     reachedObject = coliderGO;
                     onReach();

@@ -16,7 +16,7 @@ namespace Construction
 		{
 			var content = collider.gameObject.GetComponent<Content>();
 			// Catches only when empty and the content allows it.
-			if (content != null && content.СanCatch && contentStorage.CurrentContent == null)
+			if (content != null && content.CanCatch && contentStorage.CurrentContent == null)
 			{
 				contentStorage.Init(content.Type);
 				if (contentStorage.CurrentContent != null)

@@ -26,7 +26,7 @@ namespace Construction
 	public class PathFounder
 	{
 		private GraphNode[] nodes;
-		Dictionary<NavPoint, GraphNode> nodesFounder = new Dictionary<NavPoint, GraphNode>();
+		Dictionary<NavPoint, GraphNode> nodesByPoint = new Dictionary<NavPoint, GraphNode>();
 					
 
 		/// <summary>
@@ -38,7 +38,7 @@ namespace Construction
 			
 			
 			nodes = new GraphNode[points.Length];
-			nodesFounder.Clear();
+			nodesByPoint.Clear();
 			for (int i = 0; i < points.Length; i++)
 			{
 				var newNode = new GraphNode();
@@ -50,7 +50,7 @@ namespace Construction
 				nodes[i] = newNode;
 
 				
-				nodesFounder.Add(points[i], newNode);
+				nodesByPoint.Add(points[i], newNode);
 			}
 
 			for (int i = 0; i < nodes.Length; i++)
@@ -105,7 +105,7 @@ namespace Construction
 			GraphNode sourceNode;
 			GraphNode destinationNode;
 
-			if (nodesFounder.TryGetValue(sourcePoint, out sourceNode) && nodesFounder.TryGetValue(destinationPoint, out destinationNode))
+			if (nodesByPoint.TryGetValue(sourcePoint, out sourceNode) && nodesByPoint.TryGetValue(destinationPoint, out destinationNode))
 			{
 				ClearGraph();
 

@@ -274,8 +274,8 @@ namespace Construction
 
        private void ChangeYPosition(Transform part, float movement)
        {
-            Vector3 LiftVector = Vector3.up * (movement * Time.deltaTime);
-            part.position += LiftVector;
+            Vector3 liftVector = Vector3.up * (movement * Time.deltaTime);
+            part.position += liftVector;
        }
 
     }
